@@ -1,0 +1,11 @@
+using Renmerix.CSContracts.DataConnectors;
+
+namespace SolraBex.Common.Services;
+
+public interface IProjectDocumentationService
+{
+    /// <summary>
+    /// Takes the project file name together with the data connectors the project uses.
+    /// </summary>
+    void GenerateDocumentation(string projecFileName, DataConnectorCollection dataConnectors);
+}

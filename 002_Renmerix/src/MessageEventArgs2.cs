@@ -1,0 +1,28 @@
+using System;
+
+
+public sealed partial class MessageEventArgs2
+    : EventArgs
+{
+    /// <summary>
+    /// Starts as an empty path, and the result defaults to success until changed.
+    /// </summary>
+    private string _selectedPath = string.Empty;
+    private bool _ok = true;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="MessageEventArgs2"/> class.
+    /// </summary>
+    public MessageEventArgs2()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="MessageEventArgs2"/> class.
+    /// </summary>
+    public MessageEventArgs2(string selectedPath)
+    {
+        // The path goes through its setter rather than straight into the field.
+        SetSelectedPath(selectedPath);
+    }
+}

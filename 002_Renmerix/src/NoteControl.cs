@@ -1,0 +1,90 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using Renmerix.CSContracts;
+using Renmerix.CSContracts.Parameters;
+using Renmerix.Wpf.Common.Utils;
+
+/// <summary>
+/// A framework element that shows a line of note text, an optional link and a tooltip.
+/// </summary>
+internal sealed partial class NoteControl : UserControl
+{
+    private readonly TextBlock _noteText;
+    private readonly ToolTip _toolTip;
+    private readonly TextBlock _toolTipText;
+    private readonly Views.ActionButton _linkButton;
+    private int _lineCount;
+    private Link? _link;
+    private string _text = string.Empty;
+
+    public NoteControl()
+    {
+        #region Create Base
+
+        // Two columns, a 6-unit strip and a star-sized content column, and two auto-sized rows,
+        // one for the note and one for the link.
+        Grid levels = new();
+        WpfUtil.AddGridColumns(levels, new GridLength(6), new GridLength(1, GridUnitType.Star));
+        WpfUtil.AddGridRows(levels, GridLength.Auto, GridLength.Auto);
+
+        Rectangle top = new()
+        {
+            Fill = (Brush)Application.Current.FindResource(ResourceLookup.rd(-1159784814)),
+        };
+        // The colored strip spans both rows, down the whole left edge.
+        WpfUtil.AddToGrid(top, levels, 0, 0, 1, 2);
+
+        _noteText = ControlFactory.asi((string?)null, new Thickness(10, 5, 5, 5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false, null, null);
+        // The note text is capped at 60 units in height, so long notes are clipped instead of
+        // growing the control.
+        _noteText.MaxHeight = 60;
+        WpfUtil.AddToGrid(_noteText, levels, 1, 0, 1, 1);
+
+        _linkButton = ControlFactory.asi(string.Empty, new Thickness(10, 5, 5, 5), axc, HorizontalAlignment.Left, VerticalAlignment.Center, null, null, false, true, null);
+        // The link button starts hidden, and the layout reserves its row only once it is shown.
+        WpfUtil.SetVisibility(false, _linkButton);
+        WpfUtil.AddToGrid(_linkButton, levels, 1, 1, 1, 1);
+
+        Border levelsWrapper = ControlFactory.asi(
+            levels,
+            ResourceLookup.rd(-1159784587),
+            ResourceLookup.rd(-1159784137),
+            new Thickness(0),
+            null,
+            null,
+            null);
+
+        Content = levelsWrapper;
+
+        #endregion
+
+        #region Create Tooltip
+
+        _toolTipText = ControlFactory.asi((string?)null, null, HorizontalAlignment.Stretch, VerticalAlignment.Center, true, false, false, null, null);
+
+        // The tooltip is created here but not attached; its text wraps at a width of 600.
+        ToolTip mintipControl = new()
+        {
+            MaxWidth = 600,
+            Content = _toolTipText,
+        };
+
+        _toolTip = mintipControl;
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The note text that should be applied to this control.
+    /// </summary>
+    public readonly static DependencyProperty NoteProperty =
+        DependencyProperty.Register(ResourceLookup.rd(-1159784625), typeof(string), typeof(NoteControl),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(axc)));
+
+    /// <summary>
+    /// Gets/sets the line of text to apply to this control.
+    /// </summary>
+    public string Note { get => (string)GetValue(NoteProperty); set => SetValue(NoteProperty, value); }
+}

@@ -1,0 +1,101 @@
+using System.ComponentModel;
+using SolraBex.Common.Services;
+
+/// <summary>
+/// Options
+/// </summary>
+public sealed partial class OptionsViewModel : INotifyPropertyChanged
+{
+    // The application settings
+    private readonly AppSettingsStore m_application;
+
+    // The dialog host
+    private readonly IDialogHost m_dialogHost;
+
+    // The licensing service
+    private readonly ILicensingService m_licensingService;
+
+    // The dialog service
+    private readonly DialogService m_dialogService;
+
+    // The notifications manager
+    private readonly NotifierSelector m_notificationsManager;
+
+    // the repository manager
+    private readonly RepositorySettingsViewModel m_repoManager;
+
+    // License object
+    private readonly LicenseViewModel m_license;
+
+    // The command to be executed when the command is invoked
+    private readonly System.Windows.Input.ICommand m_applyAndCloseCommand;
+
+    /// <summary>
+    /// Ctor
+    /// </summary>
+    public OptionsViewModel(NotifierSelector notifier, AppSettingsStore application, IDialogHost dialogHost
+                            , ILicensingService licensingService, DialogService dialogService
+                            , RepositorySettingsViewModel repoManager, LicenseViewModel license)
+    {
+        m_application = application;
+        m_dialogHost = dialogHost;
+        m_licensingService = licensingService;
+        m_dialogService = dialogService;
+        m_notificationsManager = notifier;
+        m_repoManager = repoManager;
+        m_license = license;
+
+        // The window closing command
+        m_applyAndCloseCommand = new RelayCommand(CanApplyAndClose, ApplyAndCloseExecuted);
+        CancelAndCloseCommand = new RelayCommand(CanCancelAndClose, CancelAndCloseExecuted);
+    }
+
+    /// <summary>
+    /// NotificationsManager
+    /// </summary>
+    public NotifierSelector NotificationsManager => m_notificationsManager;
+
+    /// <summary>
+    /// RepositoryManager
+    /// </summary>
+    public RepositorySettingsViewModel RepositoryManager => m_repoManager;
+
+    /// <summary>
+    /// License
+    /// </summary>
+    public LicenseViewModel License => m_license;
+
+    /// <summary>
+    /// ApplyAndCloseCommand
+    /// </summary>
+    public System.Windows.Input.ICommand ApplyAndCloseCommand => m_applyAndCloseCommand;
+
+    /// <summary>
+    /// CancelAndCloseCommand
+    /// </summary>
+    public System.Windows.Input.ICommand CancelAndCloseCommand { get; }
+
+    /// <summary>
+    /// ApplyAndCloseExecuted
+    /// </summary>
+    private async void ApplyAndCloseExecuted(object obj)
+    {
+        if (await m_application.SaveAsync())
+        {
+            var result = await m_licensingService.ValidateLicense();
+            if (result.Item2)
+            {
+                m_dialogHost.Close();
+            }
+            else
+            {
+                await m_dialogService.ShowErrorAsync(result.Item1);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Occurs when a property value changes.
+    /// </summary>
+    public event PropertyChangedEventHandler PropertyChanged;
+}

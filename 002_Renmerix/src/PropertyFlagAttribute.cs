@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Flags the attributed property.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class PropertyFlagAttribute : Attribute;

@@ -1,0 +1,9 @@
+namespace Renmerix
+{
+	/// <summary>
+	/// Requests to sort according to the given arguments.
+	/// </summary>
+	/// <param name="sender"></param>
+	/// <param name="e"></param>
+	public delegate void SortEventHandler(object sender, SortEventArgs e);
+}

@@ -1,0 +1,39 @@
+namespace Views;
+
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+public sealed partial class PasswordBoxView : UserControl
+{
+    public PasswordBoxView()
+    {
+        InitializeComponent();
+        Loaded += Page_Loaded;
+    }
+
+    EmailSettingsViewModel ViewModel => base.DataContext as EmailSettingsViewModel;
+    void Page_Loaded(object s, RoutedEventArgs e)
+    {
+        // A weak event subscription, so this view does not keep the credentials object alive.
+        PropertyChangedEventManager.AddHandler(ViewModel.Credentials, Credentials_PropertyChanged, nameof(EmailSettingsViewModel.Credentials));
+        // Pushes the current password into the box once, since PasswordBox.Password cannot be
+        // bound.
+        Credentials_PropertyChanged(null, null);
+    }
+
+    private void Credentials_PropertyChanged(object s, PropertyChangedEventArgs e)
+    {
+        // Writes only on a difference; each write raises PasswordChanged, which writes back to the
+        // credentials.
+        if (!string.Equals(PasswordInput.Password, ViewModel.Credentials.Password))
+        {
+            PasswordInput.Password = ViewModel.Credentials.Password;
+        }
+    }
+
+    private void PasswordBox_PasswordChanged(object s, RoutedEventArgs e)
+    {
+        ViewModel.Credentials.Password = PasswordInput.Password;
+    }
+}

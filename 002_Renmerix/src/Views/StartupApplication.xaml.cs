@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Views
+{
+    public sealed partial class StartupApplication : Application
+    {
+    }
+}

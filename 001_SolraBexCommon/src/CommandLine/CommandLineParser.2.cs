@@ -17,7 +17,7 @@ public partial class CommandLineParser
     private static IEnumerable<Token> TokenizeOption(string option, string text)
     {
         // The option token is always emitted, even when no text follows the option.
-        yield return new OptionToken(option);
+        yield return new CommandOrOptionToken(option);
 
         if (text.Length == 0)
             yield break;
@@ -26,12 +26,12 @@ public partial class CommandLineParser
         int eqpos = text.IndexOf('=');
         if (eqpos < 0)
         {
-            yield return new PathToken(text);
+            yield return new StringToken(text);
             yield break;
         }
 
         // The split happens at the first '=' only. So "a=b=c" gives key "a" and value "b=c", and
         // "=x" gives an empty key.
-        yield return new KeyValueToken(text.Substring(0, eqpos), text.Substring(eqpos + 1));
+        yield return new KeyValuePairToken(text.Substring(0, eqpos), text.Substring(eqpos + 1));
     }
 }

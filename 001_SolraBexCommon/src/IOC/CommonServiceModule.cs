@@ -34,7 +34,7 @@ public static class CommonServiceModule
 		// yields all three in this order, while resolving a single FailureNotifier yields only the
 		// last, DummyNotifier.
 		services.AddSingleton<FailureNotifier, WebhookNotifier>();
-		services.AddSingleton<FailureNotifier, EmailFailureNotifier>();
+		services.AddSingleton<FailureNotifier, EmailNotifier>();
 		services.AddSingleton<FailureNotifier, DummyNotifier>();
 		return services;
 	}

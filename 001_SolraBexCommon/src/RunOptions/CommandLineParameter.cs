@@ -16,4 +16,6 @@ public class CommandLineParameter
 
 	public string Name { get => _name; set => _name = value; }
 	public string Value { get => _value; set => _value = value; }
+	public Renmerix.Engine.ParameterValueType ParameterType { get; set; }
+	public Renmerix.Engine.ParameterAssignMode Mode { get; set; }
 }

@@ -5,11 +5,17 @@ using System.Reflection;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Text;
+using Renmerix.CSContracts.Util;
 
 namespace SolraBex.Common.Services;
 
-public class ApplicationLog
+public class ApplicationLog : ILog
 {
+	public void LogError(string message)
+	{
+		EtwLogError(message);
+	}
+
 	public static void InstallUnhandledExceptionHandler()
 	{
 		AppDomain.CurrentDomain.UnhandledException += Current_UnhandledException;

@@ -28,7 +28,7 @@ public partial class ConfigurationValidator : IConfigurationValidator
         // Verify file repository vs server link.
         if (!configuration.UseServerLink)
         {
-            if (string.IsNullOrEmpty(configuration.FileRepositoryPath) && !File.Exists(PathService.DefaultRepoPath))
+            if (string.IsNullOrEmpty(configuration.FileRepositoryPath) && !Directory.Exists(PathService.DefaultRepoPath))
                 yield return $"File repository not provided or not found at {PathService.DefaultRepoPath}";
         }
         else
@@ -49,7 +49,7 @@ public partial class ConfigurationValidator : IConfigurationValidator
 
             // The vault is read each time the sequence is enumerated.
             EmailNotificationCredentials? emailCreds =
-                credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>(nameof(SessionConsumer.CmdlineApp), CredentialKey.EmailNotification);
+                credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>(EmailNotificationCredentials.VaultRecordId, "solrabex-email");
             // A missing record and a blank account get separate messages. The password is not
             // examined here.
             if (emailCreds == default)
@@ -72,6 +72,12 @@ public partial class ConfigurationValidator : IConfigurationValidator
             // check notification template not null/empty
             if (string.IsNullOrEmpty(configuration.WebhookConfig.NotificationTemplate))
                 yield return "Webhook payload template not provided";
+        }
+
+        if (configuration.DataTypesMapPath != null
+            && File.Exists(configuration.DataTypesMapPath) == false)
+        {
+            yield return $"Data types map file is missing `{configuration.DataTypesMapPath}`";
         }
     }
 }

@@ -3,9 +3,9 @@ namespace SolraBex.Common.Services;
 public interface ILicensingService
 {
     /// <summary>
-    /// The result is an unnamed pair of a string and a flag.
+    /// The result pairs the refusal message, null when licensed, with the validity flag.
     /// </summary>
-    Task<(string, bool)> ValidateLicense();
+    Task<(string? error, bool valid)> ValidateLicense();
 
     void CreateEnvironmentInfo();
 

@@ -1,4 +1,5 @@
 using Renmerix.CSContracts;
+using Renmerix.CSContracts.Logging;
 using Serilog;
 
 namespace SolraBex.Common.Services

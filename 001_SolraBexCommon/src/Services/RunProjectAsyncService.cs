@@ -1,6 +1,7 @@
 using Renmerix.CSContracts.Util;
 using SolraBex.Common.CommandLine;
 using SolraBex.Common.RunOptions;
+using SolraBex.Common.RunOptions.Builder;
 using System.Diagnostics;
 
 namespace SolraBex.Common.Services
@@ -53,9 +54,10 @@ namespace SolraBex.Common.Services
 
             proc.StartInfo.CreateNoWindow = true;
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            // Relaunches this same program with arguments rewritten for the spawned process.
+            // Relaunches this same program with the same arguments, marked as spawned so the child
+            // does not relaunch again.
             proc.StartInfo.FileName = GetAssemblyLocation();
-            proc.StartInfo.Arguments = CommandLineParser.ConstructArgumentsForSpawnedProcess(Environment.CommandLine);
+            proc.StartInfo.Arguments = CommandLineParser.ConstructArgumentsForSpawnedProcess(Environment.CommandLine) + BuilderBase.ArgIsSpawned;
 
             try
             {
@@ -78,7 +80,7 @@ namespace SolraBex.Common.Services
             catch (System.ComponentModel.Win32Exception exc)
             {
                 // Start failures, such as a missing executable, report the Win32 error code.
-                return RunAsResult.Error(exc.ErrorCode);
+                return RunAsResult.Error(exc.NativeErrorCode);
             }
             catch (OperationCanceledException)
             {

@@ -147,7 +147,7 @@ border-radius:3px;
 			var msgBody = RenderTemplate(null /*not applicable*/, digest);
 			// If SubjectPrefix is empty the subject begins with a space.
 			var subject = _configuration.EmailConfig.SubjectPrefix + " Project run failed";
-			var emailAccountCreds = _credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>("email-creds", "solrabex-email");
+			var emailAccountCreds = _credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>(EmailNotificationCredentials.VaultRecordId, "solrabex-email");
 			// Both account and password must be non-blank, or the send is never attempted. Domain
 			// may be missing.
 			if (string.IsNullOrWhiteSpace(emailAccountCreds?.Account) || string.IsNullOrWhiteSpace(emailAccountCreds?.Password))

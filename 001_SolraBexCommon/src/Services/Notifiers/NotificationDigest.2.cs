@@ -24,7 +24,11 @@ public enum NotificationToken
     Error2,
     Error3,
     Error4,
-    Error5
+    Error5,
+    HostName,
+    UserName,
+    ErrorCount,
+    ErrorsAsSingleLine
 }
 
 public partial class NotificationDigest

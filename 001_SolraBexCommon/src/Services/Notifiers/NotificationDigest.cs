@@ -9,7 +9,7 @@ namespace SolraBex.Common.Services.Notifiers
     /// <summary>
     /// Snapshot of a failed run used to fill notification templates. Errors is never null.
     /// </summary>
-    public class NotificationDigest
+    public partial class NotificationDigest
     {
         private readonly string projectPath;
         private readonly string commandLineArguments;
@@ -69,13 +69,13 @@ namespace SolraBex.Common.Services.Notifiers
         }
 
         /// <summary>
-        /// Builds the placeholder text matched in templates. For example, ErrorCount becomes snake
-        /// case "error_count", upper-cased, giving "%ERROR-ERROR_COUNT%".
+        /// Builds the placeholder text matched in templates. For example, ComputerName becomes snake
+        /// case "computer_name", upper-cased, giving "{COMPUTER_NAME}".
         /// </summary>
         public static string GetTokenId(NotificationToken token)
         {
             var snakeToken = new SnakeCaseNamingStrategy().GetPropertyName(token.ToString(), false);
-            return "%ERROR-" + snakeToken.ToUpperInvariant() + "%";
+            return "{" + snakeToken.ToUpperInvariant() + "}";
         }
     }
 }

@@ -22,8 +22,8 @@ namespace SolraBex.Common.Services.Notifiers
         public override string RenderTemplate(string template, NotificationDigest digest)
         {
             // Tokens are materialized once so each value is computed only a single time per
-            // render.
-            var substitutedTokens = digest.SubstituteTokens().ToArray();
+            // render; Records holds every token the default template uses.
+            var substitutedTokens = digest.Records.ToArray();
 
             var rendered = new StringBuilder(template);
             foreach (var (token, tokenValue) in substitutedTokens)
@@ -80,7 +80,7 @@ namespace SolraBex.Common.Services.Notifiers
                     break;
 
                 default:
-                    contentTypeAndMediaType = "text/plan; charset=utf-8";
+                    contentTypeAndMediaType = "text/plain; charset=utf-8";
                     break;
             }
 

@@ -17,7 +17,7 @@ internal sealed partial class AnimatedImage : Image
     {
         // A 100 ms dispatcher timer is created stopped (false) and drives frame changes through
         // OnTimerTick.
-        m_timer = ControlFactory.Create(100, false, new EventHandler(OnTimerTick));
+        m_timer = Renmerix.Util.ControlFactories.CreateDispatcherTimer(100, false, new EventHandler(OnTimerTick));
     }
 
     protected override void OnInitialized(EventArgs e)

@@ -9,7 +9,7 @@ using Views;
 internal sealed class ColumnCollection
     : Collection<DataGridColumn>
 {
-    private readonly ColumnGrid _dataGrid;
+    private readonly DataGridControl _dataGrid;
     /// <summary>
     /// Every inserted column gets this ratio; it is fixed at one and never changed here.
     /// </summary>
@@ -21,7 +21,7 @@ internal sealed class ColumnCollection
     /// <param name="dataGrid">
     /// The grid to which the columns belong.
     /// </param>
-    public ColumnCollection(ColumnGrid dataGrid)
+    public ColumnCollection(DataGridControl dataGrid)
     {
         _dataGrid = dataGrid;
     }

@@ -1,21 +1,23 @@
 using System.ComponentModel;
 using System.Windows.Input;
 using SolraBex.Common.Services;
+using SolraBex.Config.View.Services;
+using SolraBex.Config.Viewmodel;
 
 public sealed partial class LicenseViewModel : global::System.ComponentModel.INotifyPropertyChanged
 {
     /// <summary>Used to leverage the configuration for saving the options.</summary>
-    private readonly AppSettingsStore settingsStore;
+    private readonly ConfigVm settingsStore;
 
-    /// <summary>Used to present the folder selection dialog.</summary>
-    private readonly DialogService dialogService;
+    /// <summary>Used to report a failure to copy the signature.</summary>
+    private readonly IUiNotificationService dialogService;
 
     /// <summary>Needed to obtain the information about the license key's path.</summary>
     private readonly ILicensingService licensingService;
     private readonly System.Windows.Input.ICommand browseForLicenseCommand;
     private readonly System.Windows.Input.ICommand copySignatureCommand;
 
-    public LicenseViewModel(AppSettingsStore settingsStore, DialogService dialogService, ILicensingService licensingService)
+    public LicenseViewModel(ConfigVm settingsStore, IUiNotificationService dialogService, ILicensingService licensingService)
     {
         this.settingsStore = settingsStore;
         this.dialogService = dialogService;

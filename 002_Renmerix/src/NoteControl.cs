@@ -5,6 +5,9 @@ using System.Windows.Shapes;
 using Renmerix.CSContracts;
 using Renmerix.CSContracts.Parameters;
 using Renmerix.Wpf.Common.Utils;
+using Renmerix.Controls;
+using Renmerix.Util;
+using WpfUtil = Renmerix.CSContracts.Util.WpfUtil;
 
 /// <summary>
 /// A framework element that shows a line of note text, an optional link and a tooltip.
@@ -14,7 +17,7 @@ internal sealed partial class NoteControl : UserControl
     private readonly TextBlock _noteText;
     private readonly ToolTip _toolTip;
     private readonly TextBlock _toolTipText;
-    private readonly Views.ActionButton _linkButton;
+    private readonly HyperlinkLabel _linkButton;
     private int _lineCount;
     private Link? _link;
     private string _text = string.Empty;
@@ -36,18 +39,18 @@ internal sealed partial class NoteControl : UserControl
         // The colored strip spans both rows, down the whole left edge.
         WpfUtil.AddToGrid(top, levels, 0, 0, 1, 2);
 
-        _noteText = ControlFactory.asi((string?)null, new Thickness(10, 5, 5, 5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false, null, null);
+        _noteText = ControlFactories.CreateTextBlock((string?)null, new Thickness(10, 5, 5, 5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false);
         // The note text is capped at 60 units in height, so long notes are clipped instead of
         // growing the control.
         _noteText.MaxHeight = 60;
         WpfUtil.AddToGrid(_noteText, levels, 1, 0, 1, 1);
 
-        _linkButton = ControlFactory.asi(string.Empty, new Thickness(10, 5, 5, 5), axc, HorizontalAlignment.Left, VerticalAlignment.Center, null, null, false, true, null);
+        _linkButton = ControlFactories.CreateHyperlinkLabel(string.Empty, new Thickness(10, 5, 5, 5), axc, null, VerticalAlignment.Center);
         // The link button starts hidden, and the layout reserves its row only once it is shown.
         WpfUtil.SetVisibility(false, _linkButton);
         WpfUtil.AddToGrid(_linkButton, levels, 1, 1, 1, 1);
 
-        Border levelsWrapper = ControlFactory.asi(
+        Border levelsWrapper = ControlFactories.CreateBorder(
             levels,
             ResourceLookup.rd(-1159784587),
             ResourceLookup.rd(-1159784137),
@@ -62,7 +65,7 @@ internal sealed partial class NoteControl : UserControl
 
         #region Create Tooltip
 
-        _toolTipText = ControlFactory.asi((string?)null, null, HorizontalAlignment.Stretch, VerticalAlignment.Center, true, false, false, null, null);
+        _toolTipText = ControlFactories.CreateTextBlock((string?)null, null, HorizontalAlignment.Stretch, VerticalAlignment.Center, true, false, false);
 
         // The tooltip is created here but not attached; its text wraps at a width of 600.
         ToolTip mintipControl = new()

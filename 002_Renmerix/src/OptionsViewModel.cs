@@ -1,5 +1,8 @@
 using System.ComponentModel;
 using SolraBex.Common.Services;
+using SolraBex.Config.View.Services;
+using SolraBex.Config.Viewmodel;
+using SolraBex.Config.Viewmodel.Notifiers;
 
 /// <summary>
 /// Options
@@ -7,22 +10,22 @@ using SolraBex.Common.Services;
 public sealed partial class OptionsViewModel : INotifyPropertyChanged
 {
     // The application settings
-    private readonly AppSettingsStore m_application;
+    private readonly ConfigVm m_application;
 
     // The dialog host
-    private readonly IDialogHost m_dialogHost;
+    private readonly IAppLifetimeManager m_dialogHost;
 
     // The licensing service
     private readonly ILicensingService m_licensingService;
 
     // The dialog service
-    private readonly DialogService m_dialogService;
+    private readonly IUiNotificationService m_dialogService;
 
     // The notifications manager
-    private readonly NotifierSelector m_notificationsManager;
+    private readonly NotificationsManagerVm m_notificationsManager;
 
     // the repository manager
-    private readonly RepositorySettingsViewModel m_repoManager;
+    private readonly RepositoryManagerVm m_repoManager;
 
     // License object
     private readonly LicenseViewModel m_license;
@@ -33,9 +36,9 @@ public sealed partial class OptionsViewModel : INotifyPropertyChanged
     /// <summary>
     /// Ctor
     /// </summary>
-    public OptionsViewModel(NotifierSelector notifier, AppSettingsStore application, IDialogHost dialogHost
-                            , ILicensingService licensingService, DialogService dialogService
-                            , RepositorySettingsViewModel repoManager, LicenseViewModel license)
+    public OptionsViewModel(NotificationsManagerVm notifier, ConfigVm application, IAppLifetimeManager dialogHost
+                            , ILicensingService licensingService, IUiNotificationService dialogService
+                            , RepositoryManagerVm repoManager, LicenseViewModel license)
     {
         m_application = application;
         m_dialogHost = dialogHost;
@@ -53,12 +56,12 @@ public sealed partial class OptionsViewModel : INotifyPropertyChanged
     /// <summary>
     /// NotificationsManager
     /// </summary>
-    public NotifierSelector NotificationsManager => m_notificationsManager;
+    public NotificationsManagerVm NotificationsManager => m_notificationsManager;
 
     /// <summary>
     /// RepositoryManager
     /// </summary>
-    public RepositorySettingsViewModel RepositoryManager => m_repoManager;
+    public RepositoryManagerVm RepositoryManager => m_repoManager;
 
     /// <summary>
     /// License
@@ -85,11 +88,11 @@ public sealed partial class OptionsViewModel : INotifyPropertyChanged
             var result = await m_licensingService.ValidateLicense();
             if (result.Item2)
             {
-                m_dialogHost.Close();
+                m_dialogHost.Exit();
             }
             else
             {
-                await m_dialogService.ShowErrorAsync(result.Item1);
+                await m_dialogService.ShowError(result.Item1);
             }
         }
     }

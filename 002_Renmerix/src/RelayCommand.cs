@@ -40,6 +40,11 @@ public sealed class RelayCommand : ICommand
     private static readonly RelayCommand DefaultCommand = new(_ => true, _ => { });
 
     /// <summary>
+    /// A shared command that can never execute, for choices that have nothing to run.
+    /// </summary>
+    public static readonly RelayCommand Disabled = new(_ => false, _ => { });
+
+    /// <summary>
     /// Determines whether the command can execute with the specified parameter.
     /// </summary>
     /// <param name="parameter">An optional data object used by the command's logic to determine whether it can run.</param>

@@ -7,4 +7,9 @@ public static partial class ResourceLookup
     {
         return id.ToString(CultureInfo.InvariantCulture);
     }
+
+    public static string rd(int id)
+    {
+        return id.ToString(CultureInfo.InvariantCulture);
+    }
 }

@@ -1,4 +1,3 @@
-using Renmerix.CD.Collections;
 
 namespace Renmerix
 {

@@ -5,5 +5,5 @@ namespace Renmerix
 	/// </summary>
 	/// <param name="sender"></param>
 	/// <param name="e"></param>
-	public delegate void SortEventHandler(object sender, SortEventArgs e);
+	public delegate void SortEventHandler(object sender, SortChangedEventArgs e);
 }

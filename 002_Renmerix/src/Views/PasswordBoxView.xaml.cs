@@ -3,6 +3,7 @@ namespace Views;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using SolraBex.Config.Viewmodel.Notifiers;
 
 public sealed partial class PasswordBoxView : UserControl
 {
@@ -12,11 +13,11 @@ public sealed partial class PasswordBoxView : UserControl
         Loaded += Page_Loaded;
     }
 
-    EmailSettingsViewModel ViewModel => base.DataContext as EmailSettingsViewModel;
+    EmailNotifierVm ViewModel => base.DataContext as EmailNotifierVm;
     void Page_Loaded(object s, RoutedEventArgs e)
     {
         // A weak event subscription, so this view does not keep the credentials object alive.
-        PropertyChangedEventManager.AddHandler(ViewModel.Credentials, Credentials_PropertyChanged, nameof(EmailSettingsViewModel.Credentials));
+        PropertyChangedEventManager.AddHandler(ViewModel.Credentials, Credentials_PropertyChanged, nameof(EmailCredentialHelper.Password));
         // Pushes the current password into the box once, since PasswordBox.Password cannot be
         // bound.
         Credentials_PropertyChanged(null, null);

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using WpfUtil = Renmerix.CSContracts.Util.WpfUtil;
 
 /// <summary>
 /// A horizontal strip of radio buttons whose SelectedIndex is the position among the RadioButton

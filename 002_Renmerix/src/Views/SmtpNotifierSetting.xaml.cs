@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using SolraBex.Config.Viewmodel;
 
 namespace Views
 {
@@ -22,7 +23,7 @@ namespace Views
             };
         }
 
-        private RepositorySettingsViewModel ViewModel() => DataContext as RepositorySettingsViewModel;
+        private RepositoryManagerVm ViewModel() => DataContext as RepositoryManagerVm;
 
         private void BindPasswordBox()
         {
@@ -30,7 +31,7 @@ namespace Views
             // only password changes are forwarded.
             PropertyChangedEventManager.AddHandler(
                 (System.ComponentModel.INotifyPropertyChanged)ViewModel(), ViewModelPropertyChanged,
-                nameof(RepositorySettingsViewModel.ServerSpacePassword));
+                nameof(RepositoryManagerVm.ServerSpacePassword));
 
             // Initial DataContext may already carry a value.
             ViewModelPropertyChanged(null, null);

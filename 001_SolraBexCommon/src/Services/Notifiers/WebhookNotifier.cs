@@ -63,7 +63,7 @@ namespace SolraBex.Common.Services.Notifiers
 
         /// <summary>
         /// The content type follows the configured escaping, so the body declaration matches the
-        /// template format. Non-success responses throw HttpRequestException to the caller.
+        /// template format; the UTF-8 encoding adds the charset. Non-success responses throw HttpRequestException to the caller.
         /// </summary>
         public override async Task Notify(NotificationDigest digest, CancellationToken token)
         {
@@ -72,15 +72,15 @@ namespace SolraBex.Common.Services.Notifiers
             switch (escaping)
             {
                 case TemplateEscaping.Json:
-                    contentTypeAndMediaType = "application/json; charset=utf-8";
+                    contentTypeAndMediaType = "application/json";
                     break;
 
                 case TemplateEscaping.XML:
-                    contentTypeAndMediaType = "application/xml; charset=utf-8";
+                    contentTypeAndMediaType = "application/xml";
                     break;
 
                 default:
-                    contentTypeAndMediaType = "text/plain; charset=utf-8";
+                    contentTypeAndMediaType = "text/plain";
                     break;
             }
 

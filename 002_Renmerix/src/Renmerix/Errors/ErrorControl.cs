@@ -145,7 +145,9 @@ namespace Renmerix.Errors
             // CopyDiagnosticsInformation would return without doing anything otherwise.
             if (Error.Exception != null)
             {
-                AddCopyDiagnosticsInformationMenu(Error, this);
+                ContextMenu = new ContextMenu();
+                ContextMenu.Items.Add(ControlFactories.CreateMenuItem("Copy diagnostics information to Clipboard",
+                    mnuCopyDiagnosticsInformation_Click));
             }
 
             #endregion
@@ -163,8 +165,8 @@ namespace Renmerix.Errors
                     75,
                     24,
                     new Thickness(5),
-                    VerticalAlignment: VerticalAlignment.Center,
-                    OnClickEvent: btnDetails_Click),
+                    verticalAlignment: VerticalAlignment.Center,
+                    click: btnDetails_Click),
                 gridError,
                 1,
                 gridError.RowDefinitions.Count - 1);

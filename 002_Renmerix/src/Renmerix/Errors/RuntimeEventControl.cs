@@ -68,9 +68,9 @@ namespace Renmerix.Errors
 
             WpfUtil.AddToGrid(
                 ControlFactories.CreateImage(Image,
-                    HorizontalAlignment: HorizontalAlignment.Left,
-                    VerticalAlignment: VerticalAlignment.Top,
-                    Margin: new Thickness(5, 7, 5, 5)),
+                    horizontalAlignment: HorizontalAlignment.Left,
+                    verticalAlignment: VerticalAlignment.Top,
+                    margin: new Thickness(5, 7, 5, 5)),
                 grd,
                 0,
                 0,
@@ -124,7 +124,7 @@ namespace Renmerix.Errors
                     WpfUtil.AddToGrid(
                         ControlFactories.CreateTextBlock("Location:",
                             new Thickness(5),
-                            VerticalAlignment: VerticalAlignment.Center),
+                            verticalAlignment: VerticalAlignment.Center),
                         grdLocation,
                         0,
                         0);
@@ -140,7 +140,7 @@ namespace Renmerix.Errors
                                 new Thickness(0, 5, 5, 5),
                                 lnkLocation_Click,
                                 tag: RuntimeEvent.Location,
-                                VerticalAlignment: VerticalAlignment.Center),
+                                verticalAlignment: VerticalAlignment.Center),
                             grdLocation,
                             1,
                             0);
@@ -176,7 +176,7 @@ namespace Renmerix.Errors
                         WpfUtil.AddToGrid(
                             ControlFactories.CreateTextBlock("Project:",
                                 new Thickness(5),
-                                VerticalAlignment: VerticalAlignment.Center),
+                                verticalAlignment: VerticalAlignment.Center),
                             grdLocation,
                             0,
                             grdLocation.RowDefinitions.Count - 1);
@@ -188,7 +188,7 @@ namespace Renmerix.Errors
                                 new Thickness(0, 5, 5, 5),
                                 lnkProject_Click,
                                 tag: projPath,
-                                VerticalAlignment: VerticalAlignment.Center),
+                                verticalAlignment: VerticalAlignment.Center),
                             grdLocation,
                             1,
                             grdLocation.RowDefinitions.Count - 1);
@@ -212,7 +212,7 @@ namespace Renmerix.Errors
                     16,
                     new Thickness(5, 3, 0, 5),
                     new Thickness(0),
-                    buttonOnClickEvent: btnCopy_Click),
+                    click: btnCopy_Click),
                 grd,
                 2,
                 0,

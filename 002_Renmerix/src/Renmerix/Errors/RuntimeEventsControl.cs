@@ -32,7 +32,7 @@ namespace Renmerix.Errors
         {
             ScrollViewerEx scvEvents = ControlFactories.CreateScrollViewerEx(
                 _stackPanel,
-                VerticalScrollBarVisibility: ScrollBarVisibility.Auto);
+                verticalScrollBarVisibility: ScrollBarVisibility.Auto);
 
             _border = ControlFactories.CreateBorder(scvEvents,
                 "NormalBackgroundBrush",

@@ -132,7 +132,7 @@ namespace Renmerix.Parameters
             if (!string.IsNullOrEmpty(note))
             {
                 WpfUtil.AddGridRow(_grid);
-                new NoteViewControl
+                new NoteControl
                 {
                     Note = note,
                     Margin = new Thickness(0, 3, 0, 0)

@@ -1,4 +1,3 @@
-using Renmerix.CSContracts.DataObjects;
 using Renmerix.Util;
 using Renmerix.CSContracts.Util;
 using System;

@@ -1,4 +1,3 @@
-using Renmerix.CSContracts.DataObjects;
 using System;
 using System.Threading;
 using System.Windows;

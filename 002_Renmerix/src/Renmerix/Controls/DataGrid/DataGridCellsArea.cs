@@ -462,7 +462,7 @@ namespace Renmerix.Controls.DataGrid
                 }
 
                 double highlightYOffset = 0;
-                if (_columns[col].HighlightType != DataGridHighlightIndicatorType.None)
+                if (_columns[col].HighlightType != DataGridHighlightType.None)
                 {
                     dc.DrawLine(_columns[col].HighlightPen, new Point(xPos, 1), new Point(xPos + _columns[col].DisplayWidth, 1));
                     // The 2-pixel highlight line pushes the hover background and the active

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using SolraBex.Common.Services;
 using SolraBex.Config.Annotations;
-using SolraBex.Config.Helpers;
 using SolraBex.Config.View.Services;
 using Renmerix;
 using Renmerix.CSContracts.Encryption;
@@ -142,10 +141,10 @@ namespace SolraBex.Config.Viewmodel
             _credentialVault = credentialVault;
             _serverLinkService = serverLinkService;
             _uiNotificationService = uiNotificationService;
-            BrowseForRepositoryCommand = new DelegateCommand(_ => true, BrowseForRepository);
+            BrowseForRepositoryCommand = new RelayCommand(_ => true, BrowseForRepository);
             // The test button is disabled while a test runs; the flag alone does not refresh WPF
             // command state, hence the explicit InvalidateRequerySuggested calls around the test.
-            TestConnectionCommand = new DelegateCommand(_ => !_isTestingConnection, TestServerConnection);
+            TestConnectionCommand = new RelayCommand(_ => !_isTestingConnection, TestServerConnection);
             ResetCachedPassword();
         }
 

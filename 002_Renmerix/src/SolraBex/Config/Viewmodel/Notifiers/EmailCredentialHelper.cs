@@ -18,7 +18,7 @@ namespace SolraBex.Config.Viewmodel.Notifiers
         public EmailCredentialHelper(IDesktopCredentialVault credentialVault)
         {
             _credentialVault = credentialVault;
-            _cachedRecord = _credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>("email-creds", "solrabex-email")
+            _cachedRecord = _credentialVault.LoadGlobalCredentialRecord<EmailNotificationCredentials>(EmailNotificationCredentials.VaultRecordId, "solrabex-email")
                             ?? new EmailNotificationCredentials();
         }
 
@@ -64,7 +64,7 @@ namespace SolraBex.Config.Viewmodel.Notifiers
 
         private void Persist()
         {
-            _credentialVault.SaveGlobalCredentialRecord("email-creds", _cachedRecord, "solrabex-email");
+            _credentialVault.SaveGlobalCredentialRecord(EmailNotificationCredentials.VaultRecordId, _cachedRecord, "solrabex-email");
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

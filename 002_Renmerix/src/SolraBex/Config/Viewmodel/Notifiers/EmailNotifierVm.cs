@@ -1,11 +1,9 @@
 using System;
 using System.Net.Mime;
-using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading;
 using System.Windows.Input;
 using SolraBex.Common.Configuration;
 using SolraBex.Common.Services.Notifiers;
-using SolraBex.Config.Helpers;
 using SolraBex.Config.View.Services;
 using Renmerix;
 using Renmerix.CSContracts.Encryption;
@@ -39,7 +37,7 @@ namespace SolraBex.Config.Viewmodel.Notifiers
             _notifierFactory = notifierFactory;
             _notificationService = notificationService;
             Credentials = new EmailCredentialHelper(credentialVault);
-            TestCommand = new DelegateCommand(_ => !IsTestingNow, TestEmailNotification);
+            TestCommand = new RelayCommand(_ => !IsTestingNow, TestEmailNotification);
         }
 
         private bool _isTestingNow;

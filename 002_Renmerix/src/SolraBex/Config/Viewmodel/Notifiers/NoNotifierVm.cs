@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using SolraBex.Common.Configuration;
-using SolraBex.Config.Helpers;
 
 namespace SolraBex.Config.Viewmodel.Notifiers
 {
@@ -11,6 +10,6 @@ namespace SolraBex.Config.Viewmodel.Notifiers
     {
         public override ProjectFailureNotifierType Id => ProjectFailureNotifierType.None;
         public override string VisibleName => "Do nothing";
-        public override ICommand TestCommand => DelegateCommand.Disabled;
+        public override ICommand TestCommand => RelayCommand.Disabled;
     }
 }

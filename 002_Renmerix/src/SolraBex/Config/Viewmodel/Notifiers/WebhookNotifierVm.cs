@@ -6,7 +6,6 @@ using System.Windows.Input;
 using SolraBex.Common.Configuration;
 using SolraBex.Common.Services.Notifiers;
 using SolraBex.Config.Annotations;
-using SolraBex.Config.Helpers;
 using SolraBex.Config.View.Services;
 using Renmerix;
 using Renmerix.CSContracts.Util;
@@ -26,7 +25,7 @@ namespace SolraBex.Config.Viewmodel.Notifiers
         public TemplateEscapingVm[] AvailableEscapingModes { get; } = new TemplateEscapingVm[]
         {
             new TemplateEscapingVm(TemplateEscaping.Json, "JSON"),
-            new TemplateEscapingVm(TemplateEscaping.Xml, "XML"),
+            new TemplateEscapingVm(TemplateEscaping.XML, "XML"),
             new TemplateEscapingVm(TemplateEscaping.None, "None"),
         };
 
@@ -152,8 +151,8 @@ public string Template
             _config = config;
             _notifierFactory = notifierFactory;
             _notificationService = notificationService;
-            InsertTokenCommand = new DelegateCommand(_ => true, InsertToken);
-            TestCommand = new DelegateCommand(_ => !IsTestingNow, TestWebhook);
+            InsertTokenCommand = new RelayCommand(_ => true, InsertToken);
+            TestCommand = new RelayCommand(_ => !IsTestingNow, TestWebhook);
         }
 
         private async void TestWebhook(object obj)

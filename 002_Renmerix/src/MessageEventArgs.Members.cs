@@ -1,0 +1,21 @@
+public sealed partial class MessageEventArgs
+{
+    private void axf(string message) => _message = message;
+}
+
+public sealed partial class TextEventArgs
+{
+    private void auy(string message) => _message = message;
+}
+
+public sealed partial class MessageEventArgs2
+{
+    private void SetSelectedPath(string selectedPath) => _selectedPath = selectedPath;
+}
+
+public sealed partial class PointSelectedEventArgs
+{
+    private void Initialize(string[] names) => this.names = names;
+
+    private void Initialize(global::System.Windows.Point point) => this.point = point;
+}

@@ -56,7 +56,7 @@ public class DataTypesMapProvider : IDataTypesMapProvider
 
 			if (foundPath is null)
 			{
-				throw new Exception(@$"Failed to initialize DataTypesMap from any of the attempted locations: {string.Join("; ", candidatePaths)}.  Set [DataTypesMapPath] in config.ini or place file in one of these locations.");
+				throw new Exception(@$"Failed to initialize DataTypesMap from any of the attempted locations: {string.Join("; ", candidatePaths)}.  Set datatypes_path in renmerix.json or place file in one of these locations.");
 			}
 
 			_dataTypesMap = new();

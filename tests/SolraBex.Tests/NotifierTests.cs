@@ -37,6 +37,17 @@ public class NotifierTests
         Assert.Contains("\"message\": \"Table <Sales> failed\"", body);
     }
 
+    [Fact]
+    public void Every_token_the_configuration_program_offers_is_replaced()
+    {
+        var template = string.Join(" ", Enum.GetValues<NotificationToken>().Select(NotificationDigest.GetTokenId));
+
+        var rendered = Notifier(new ProgramConfiguration(), ProjectFailureNotifierType.Webhook).RenderTemplate(template, Digest());
+
+        Assert.DoesNotMatch(@"\{[A-Z_0-9]+\}", rendered);
+        Assert.Contains($" {Environment.MachineName} {Environment.UserName} 1 ", rendered);
+    }
+
     [Theory]
     [InlineData(TemplateEscaping.Json, "application/json; charset=utf-8", "a\\\"b<c>")]
     [InlineData(TemplateEscaping.XML, "application/xml; charset=utf-8", "a&quot;b&lt;c&gt;")]

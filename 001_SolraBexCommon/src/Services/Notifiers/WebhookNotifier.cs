@@ -22,8 +22,8 @@ namespace SolraBex.Common.Services.Notifiers
         public override string RenderTemplate(string template, NotificationDigest digest)
         {
             // Tokens are materialized once so each value is computed only a single time per
-            // render; Records holds every token the default template uses.
-            var substitutedTokens = digest.Records.ToArray();
+            // render; Records holds every token the default template uses, SubstituteTokens the rest.
+            var substitutedTokens = digest.Records.Concat(digest.SubstituteTokens()).ToArray();
 
             var rendered = new StringBuilder(template);
             foreach (var (token, tokenValue) in substitutedTokens)

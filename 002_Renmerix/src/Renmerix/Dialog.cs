@@ -11,7 +11,8 @@ namespace Renmerix
         public Dialog()
         {
             ShowInTaskbar = false;
-            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            // Centred over the owner, or over the screen when the dialog has none.
+            Loaded += (sender, e) => Renmerix.CSContracts.Util.WpfUtil.CenterOwner(this);
         }
 
         /// <summary>

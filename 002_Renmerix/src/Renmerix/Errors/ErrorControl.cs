@@ -145,9 +145,7 @@ namespace Renmerix.Errors
             // CopyDiagnosticsInformation would return without doing anything otherwise.
             if (Error.Exception != null)
             {
-                ContextMenu = new ContextMenu();
-                ContextMenu.Items.Add(ControlFactories.CreateMenuItem("Copy diagnostics information to Clipboard",
-                    mnuCopyDiagnosticsInformation_Click));
+                AddCopyDiagnosticsInformationMenu(Error, this);
             }
 
             #endregion

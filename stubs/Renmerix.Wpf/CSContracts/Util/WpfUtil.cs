@@ -25,16 +25,24 @@ namespace Renmerix.CSContracts.Util
             grid.Children.Add(element);
         }
 
+        /// <summary>
+        /// Sets the grid's columns: those it had are replaced.
+        /// </summary>
         public static void AddGridColumns(this Grid grid, params GridLength[] widths)
         {
+            grid.ColumnDefinitions.Clear();
             foreach (GridLength width in widths)
             {
                 grid.ColumnDefinitions.Add(new ColumnDefinition { Width = width });
             }
         }
 
+        /// <summary>
+        /// Sets the grid's rows: those it had are replaced.
+        /// </summary>
         public static void AddGridRows(this Grid grid, params GridLength[] heights)
         {
+            grid.RowDefinitions.Clear();
             foreach (GridLength height in heights)
             {
                 grid.RowDefinitions.Add(new RowDefinition { Height = height });
@@ -51,7 +59,7 @@ namespace Renmerix.CSContracts.Util
 
         #endregion
 
-        #region Visibility and enabling
+        #region Visibility
 
         public static void SetVisibility(bool visible, params UIElement[] elements)
         {
@@ -66,27 +74,6 @@ namespace Renmerix.CSContracts.Util
                     element.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
                 }
             }
-        }
-
-        public static void SetVisibility(this IEnumerable<UIElement> elements, bool visible)
-        {
-            SetVisibility(visible, elements?.ToArray());
-        }
-
-        public static void EnableControls(bool isEnabled, params UIElement[] elements)
-        {
-            foreach (UIElement element in elements)
-            {
-                if (element != null)
-                {
-                    element.IsEnabled = isEnabled;
-                }
-            }
-        }
-
-        public static void EnableControls(this UIElement element, bool isEnabled)
-        {
-            EnableControls(isEnabled, new[] { element });
         }
 
         #endregion
@@ -213,11 +200,6 @@ namespace Renmerix.CSContracts.Util
             return image;
         }
 
-        public static bool ClipboardContainsText()
-        {
-            return Clipboard.ContainsText();
-        }
-
         public static void CopyToClipboard(this string text)
         {
             Clipboard.SetText(text ?? string.Empty);
@@ -249,13 +231,15 @@ namespace Renmerix.CSContracts.Util
         #region Windows
 
         /// <summary>
-        /// Centres the window over its owner (or over the screen when it has none).
+        /// Moves the window to the centre of its owner (or of the screen's work area when it has none).
         /// </summary>
         public static void CenterOwner(Window window)
         {
-            window.WindowStartupLocation = window.Owner != null
-                ? WindowStartupLocation.CenterOwner
-                : WindowStartupLocation.CenterScreen;
+            Rect area = window.Owner != null
+                ? new Rect(window.Owner.Left, window.Owner.Top, window.Owner.ActualWidth, window.Owner.ActualHeight)
+                : SystemParameters.WorkArea;
+            window.Left = area.Left + (area.Width - window.ActualWidth) / 2;
+            window.Top = area.Top + (area.Height - window.ActualHeight) / 2;
         }
 
         public static void RemoveWindowMinimizeButton(Window window)

@@ -59,6 +59,12 @@ public class CommandLineTests
     }
 
     [Fact]
+    public void A_tail_that_cannot_be_tokenised_is_malformed()
+    {
+        Assert.Equal(ParsingErrorKind.Malformed, Assert.IsType<InvalidOptions>(Parse("sales.renmerix /docs \"unclosed")).Hint);
+    }
+
+    [Fact]
     public void Commands_of_other_programs_are_dropped()
     {
         Assert.IsType<RunProjectOptions>(Parse("/agent sales.renmerix /version"));

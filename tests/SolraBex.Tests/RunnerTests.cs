@@ -51,6 +51,25 @@ public class RunnerTests
     }
 
     [Fact]
+    public async Task A_bare_project_name_logs_beside_the_project_in_the_current_folder()
+    {
+        var name = $"bare-{Path.GetRandomFileName()}.renmerix";
+        File.WriteAllText(name, "<project/>");
+        try
+        {
+            using var services = TestHost.BuildServices(new ProgramConfiguration { ProductID = "P-1" });
+
+            Assert.Equal(SolraBexExitCodes.LicenseError, await services.GetRequiredService<IRenmerixProjectRunnerService>().Run(new RunProjectOptions(name)));
+            Assert.True(File.Exists(name + ".log"));
+        }
+        finally
+        {
+            File.Delete(name);
+            File.Delete(name + ".log");
+        }
+    }
+
+    [Fact]
     public async Task Dispatch_skips_what_is_not_an_asynchronous_first_run()
     {
         var service = new RunProjectAsyncService();

@@ -84,4 +84,15 @@ public class ValidatorTests
             }
         }
     }
+
+    [Fact]
+    public void The_saved_configuration_is_read_back_and_a_failed_save_is_reported()
+    {
+        var folder = TestHost.CreateFolder();
+        var target = Path.Combine(folder, "renmerix.json");
+
+        Assert.True(Valid(folder).Save(target));
+        Assert.Equal("P-1", new ProgramConfiguration().AddFromFileIfExists(target).ProductID);
+        Assert.False(Valid(folder).Save(Path.Combine(folder, "missing", "renmerix.json")));
+    }
 }

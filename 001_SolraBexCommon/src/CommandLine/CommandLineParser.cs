@@ -75,7 +75,7 @@ public partial class CommandLineParser
                                                                               where !string.IsNullOrWhiteSpace(name)
                                                                               select CreateNameValueToken(name, value);
 
-    // Sequence of arguments, separated by white-space.
+    // Sequence of arguments, separated by white-space, up to the end of the line.
     private static readonly Parser<IEnumerable<Token>> commandLineTokensParser =
         Sprache.Parse.Token(
             Sprache.Parse.Token(quotedArgumentParser)
@@ -84,6 +84,7 @@ public partial class CommandLineParser
                 .Or(WrapTokenParser(Sprache.Parse.Token(keyValueParser)))
                 .Or(WrapTokenParser(Sprache.Parse.Token(pathTokenParser))))
             .AtLeastOnce()
+            .End()
             .Select(tokenGroups => tokenGroups.SelectMany(tokens => tokens));
 
     /// <summary>
@@ -222,7 +223,7 @@ public partial class CommandLineParser
         }
         // The process name is the fallback when there is no entry assembly, which can happen under
         // some hosts.
-        var curProc = Process.GetCurrentProcess();
+        using var curProc = Process.GetCurrentProcess();
         var curProcName = curProc.ProcessName;
 
         var maybeCLIAssemblyName = Assembly.GetEntryAssembly()?.GetName().Name ?? curProcName;

@@ -241,7 +241,8 @@ public class ProgramConfiguration
         return this;
     }
 
-    public void Save(string target)
+    /// <returns>false when the configuration could not be written</returns>
+    public bool Save(string target)
     {
         // Written to a temporary file first, so a failure while serialising or writing leaves the
         // target untouched.
@@ -261,11 +262,13 @@ public class ProgramConfiguration
 
             // Overwrites an existing target.
             File.Copy(tempFileName, target, true);
+            return true;
         }
         catch (Exception e)
         {
-            // Failures are only printed; callers are not told the save failed.
+            // Failures are printed, and the caller is told the save failed.
             Console.WriteLine("Failed to Save Configuration:" + e);
+            return false;
         }
         finally
         {

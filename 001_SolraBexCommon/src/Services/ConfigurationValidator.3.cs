@@ -8,7 +8,7 @@ namespace SolraBex.Common.Services
     /// Validates a <see cref="Configuration.Configuration"/>, returning problems. The creator of the configuration can then
     /// decide what to do with these problems.
     /// </summary>
-    public class ConfigurationValidator : IConfigurationValidator
+    public partial class ConfigurationValidator : IConfigurationValidator
     {
         /// <summary>
         /// Constructor

@@ -70,6 +70,7 @@ public class DataTypesMapProvider : IDataTypesMapProvider
 		}
 		catch (Exception ex)
 		{
+			_dataTypesMap = null;
 			Renmerix.CSContracts.Logging.Loggers.App.Error(ex, "Failed to initialize DataType Map");
 			return false;
 		}

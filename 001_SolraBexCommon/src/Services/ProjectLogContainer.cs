@@ -23,10 +23,11 @@ namespace SolraBex.Common.Services
         }
 
         /// <summary>
-        /// Replaces the logger without disposing the previous one.
+        /// Replaces the logger, disposing the previous one.
         /// </summary>
         public void SetTargetFile(string logFileName)
         {
+            (this.Logger as IDisposable)?.Dispose();
             this.SetLogger(Loggers.CreateForProject(logFileName));
         }
 

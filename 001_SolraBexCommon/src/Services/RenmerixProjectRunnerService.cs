@@ -188,7 +188,7 @@ namespace SolraBex.Common.Services
 
             // An empty log path puts the log next to the project file, e.g. C:\p\a.renmerix gives
             // C:\p\a.renmerix.log.
-            var logFolder = string.IsNullOrEmpty(options.ProjectLogPath) ? Path.GetDirectoryName(options.ProjectFilename) : options.ProjectLogPath;
+            var logFolder = string.IsNullOrEmpty(options.ProjectLogPath) ? Path.GetDirectoryName(Path.GetFullPath(options.ProjectFilename)) : options.ProjectLogPath;
             if (!Directory.Exists(logFolder))
             {
                 return LoadedProject.Failure(400, $"ProjectLogPath does not exist: {logFolder}. Create it or change the value.");

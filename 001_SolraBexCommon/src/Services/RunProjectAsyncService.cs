@@ -42,7 +42,7 @@ namespace SolraBex.Common.Services
 
         private async Task<RunAsResult> ExecuteChildProcess()
         {
-            var proc = new Process()
+            using var proc = new Process()
             {
                 StartInfo = new()
                 {

@@ -41,15 +41,17 @@ namespace SolraBex.Config.Viewmodel
 
         /// <summary>
         /// Writes the configuration file, then the edited space passwords to the vault.
-        /// ProgramConfiguration.Save reports its own failures only on the console, so the result
-        /// is always true; a failing vault write throws.
+        /// Returns false when the configuration file could not be written; a failing vault write throws.
         /// </summary>
         public Task<bool> SaveAsync()
         {
             return Task.Run(() =>
             {
                 PathService.EnsureFoldersCreated();
-                Current.Save(PathService.ConfigPath);
+                if (!Current.Save(PathService.ConfigPath))
+                {
+                    return false;
+                }
 
                 foreach (var modified in _modifiedSpacePasswords)
                 {

@@ -46,8 +46,8 @@ internal sealed class MissableItemComparer : IEqualityComparer<MissableItem>
     /// </summary>
     public int GetHashCode(MissableItem obj)
     {
-        // The hash comes from the item itself rather than its Value, so equal items may hash
-        // differently in hashed collections.
-        return obj.GetHashCode();
+        // The hash comes from the Value, through the supplied comparer when present, so equal items
+        // hash alike in hashed collections.
+        return obj.Value is null ? 0 : _comparer?.GetHashCode(obj.Value) ?? obj.Value.GetHashCode();
     }
 }

@@ -53,10 +53,12 @@ namespace Editors
             {
                 return _contextMenu;
             }
-            // A null value throws here. The Closed handler is not removed from the previous menu,
-            // so a replaced menu can still report closing.
+            // A null value throws here. The Closed handler is removed from the previous menu, so a
+            // replaced menu no longer reports closing.
             set
             {
+                if (_contextMenu != null)
+                    _contextMenu.Closed -= ContextMenu_Closed;
                 _contextMenu = value;
                 _contextMenu.Closed += new RoutedEventHandler(ContextMenu_Closed);
             }

@@ -89,8 +89,9 @@ namespace Editors
             if (_borderButton != null)
             {
                 _onClick = onClick;
-                // Each call adds another handler to the button. Calling this more than once on the
-                // same template instance runs the action once per subscription.
+                // The handler is removed before it is added, so calling this more than once on the
+                // same template instance still runs the action once per click.
+                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp1);
                 _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp1);
             }
 
@@ -117,6 +118,7 @@ namespace Editors
             if (_borderButton != null)
             {
                 _onClickAsync = onClickAsync;
+                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp2);
                 _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp2);
             }
 
@@ -149,7 +151,7 @@ namespace Editors
             if (_imageIcon != null)
             {
                 _imageIcon.Source = ImageUtil.Load("TOOLBAR-folder-48.png");
-                _imageIcon.ToolTip = "TOOLBAR-folder-48.png";
+                _imageIcon.ToolTip = Renmerix.CSContracts.Localization.Localizer.Localize("Clear");
             }
 
             _rightLinkContainer = GetTemplateChild(RightLinkContainerPart) as Border;

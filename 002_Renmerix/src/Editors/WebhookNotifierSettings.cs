@@ -179,8 +179,9 @@ namespace Editors
             {
                 try
                 {
+                    using var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
                     await _failureNotifierFactory.GetNotifier(ProjectFailureNotifierType.Webhook)
-                        .Notify(CreateSampleDigest(), new CancellationTokenSource(TimeSpan.FromMinutes(1)).Token);
+                        .Notify(CreateSampleDigest(), cts.Token);
                     await _dialogService.ShowInfoAsync("");
                 }
                 catch (Exception ex)

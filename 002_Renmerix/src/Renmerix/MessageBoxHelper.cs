@@ -24,9 +24,9 @@ internal static class MessageBoxHelper
 	/// <param name="message">The message.</param>
 	public static void InformationMessageBox(string message)
 	{
-		// This overload passes its message straight to MessageBoxUtil, so it neither sets
-		// IsMessageBoxShown nor raises MessageBoxShown or MessageBoxClosed.
-		MessageBoxUtil.InformationMessageBox(message, null, null as Window);
+		// Casting null to Window selects the Window overload, which is the one that raises the
+		// shown and closed events.
+		InformationMessageBox(message, null as Window);
 	}
 	/// <summary>
 	/// Informations the message box.
@@ -43,7 +43,7 @@ internal static class MessageBoxHelper
 		{
 			owner = Window.GetWindow(ownerObject);
 		}
-		MessageBoxUtil.InformationMessageBox(message, null, owner);
+		InformationMessageBox(message, owner);
 	}
 
 	/// <summary>
@@ -180,11 +180,8 @@ internal static class MessageBoxHelper
 		{
 			owner = Window.GetWindow(ownerObject);
 		}
-		// The Window overload already clears the flag and raises the closed event. The two lines
-		// after this call do both again, so listeners see one shown event and two closed events.
+		// The Window overload sets and clears the flag and raises the shown and closed events.
 		var result = YesNoCancelMessageBox(message, owner);
-		IsMessageBoxShown = false;
-		OnMessageBoxClosed();
 		return result;
 	}
 

@@ -120,7 +120,7 @@ namespace Renmerix
             try {
                 string filePath = FileDialogHelper.ShowSaveFileDialog(
                     Localizer.Localize("Send to Tableau file"),
-                    ".tde",
+                    ".hyper",
                     "Tableau Extract files (*.hyper)|*.hyper|All files (*.*)|*.*",
                     ContractsUtil.SanitizeNameForFileSystem(tableName, ".hyper") + ".hyper",
                     true,

@@ -68,8 +68,9 @@ public sealed class EmailSettingsViewModel : FailureNotifierViewModelBase
             {
                 // The test send is cancelled after one minute, so a server that does not answer
                 // cannot keep IsTestingNow set for ever.
+                using var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
                 await notifierFactory.GetNotifier(ProjectFailureNotifierType.Smtp)
-                    .Notify(CreateTestNotification(), new CancellationTokenSource(TimeSpan.FromMinutes(1)).Token);
+                    .Notify(CreateTestNotification(), cts.Token);
                 await dialogService.ShowInfoAsync("Test message sent.");
             }
             catch (Exception ex)

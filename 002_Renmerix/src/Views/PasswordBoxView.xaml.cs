@@ -16,7 +16,9 @@ public sealed partial class PasswordBoxView : UserControl
     EmailNotifierVm ViewModel => base.DataContext as EmailNotifierVm;
     void Page_Loaded(object s, RoutedEventArgs e)
     {
-        // A weak event subscription, so this view does not keep the credentials object alive.
+        // A weak event subscription, so this view does not keep the credentials object alive. The
+        // handler is removed first, so loading again does not add a second one.
+        PropertyChangedEventManager.RemoveHandler(ViewModel.Credentials, Credentials_PropertyChanged, nameof(EmailCredentialHelper.Password));
         PropertyChangedEventManager.AddHandler(ViewModel.Credentials, Credentials_PropertyChanged, nameof(EmailCredentialHelper.Password));
         // Pushes the current password into the box once, since PasswordBox.Password cannot be
         // bound.

@@ -213,7 +213,7 @@ internal sealed class RadioButtonGroup : UserControl
 
     public void FocusSelected()
     {
-        if (SelectedIndex > -1)
+        if (SelectedIndex > -1 && SelectedIndex < GetButtons().Count)
         {
             GetButtons()[SelectedIndex].Focus();
         }

@@ -28,7 +28,11 @@ namespace Views
         private void BindPasswordBox()
         {
             // The weak event manager subscribes without holding the view model to this control;
-            // only password changes are forwarded.
+            // only password changes are forwarded. The handler is removed first, so loading again
+            // does not add a second one.
+            PropertyChangedEventManager.RemoveHandler(
+                (System.ComponentModel.INotifyPropertyChanged)ViewModel(), ViewModelPropertyChanged,
+                nameof(RepositoryManagerVm.ServerSpacePassword));
             PropertyChangedEventManager.AddHandler(
                 (System.ComponentModel.INotifyPropertyChanged)ViewModel(), ViewModelPropertyChanged,
                 nameof(RepositoryManagerVm.ServerSpacePassword));

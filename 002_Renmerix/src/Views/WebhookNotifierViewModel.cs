@@ -161,9 +161,10 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
 
         try
         {
+            using var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
             await _notifierFactory
                 .GetNotifier(ProjectFailureNotifierType.Webhook)
-                .Notify(CreateSampleData(), new CancellationTokenSource(TimeSpan.FromMinutes(1)).Token);
+                .Notify(CreateSampleData(), cts.Token);
             await _focusHelper.Alert("TestSent");
 
         }

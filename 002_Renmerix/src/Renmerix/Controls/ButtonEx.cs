@@ -49,6 +49,8 @@ namespace Renmerix.Controls
                     OnBigMouseMove(e);
                 }
             }
+
+            base.OnMouseMove(e);
         }
 
         protected virtual void OnBigMouseMove(MouseEventArgs e)

@@ -90,12 +90,12 @@ namespace Renmerix.Controls
         }
 
         /// <summary>
-        /// Unchecks only when the pointer is not directly over this button. Otherwise the button's
-        /// own click decides the checked state.
+        /// Unchecks only when the pointer is not over this button or its content. Otherwise the
+        /// button's own click decides the checked state.
         /// </summary>
         protected void HandlePopupClosed()
         {
-            if (this != Mouse.DirectlyOver)
+            if (!IsMouseOver)
                 IsChecked = false;
         }
 

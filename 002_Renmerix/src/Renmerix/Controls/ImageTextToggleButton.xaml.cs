@@ -56,6 +56,7 @@ namespace Renmerix.Controls
                 _image.Source = _imgsrcChecked;
             }
 
+            _textBlock.Foreground = _foregroundChecked;
             base.OnChecked(e);
         }
 
@@ -66,6 +67,7 @@ namespace Renmerix.Controls
                 _image.Source = _imgsrcUnchecked;
             }
 
+            _textBlock.Foreground = _foregroundUnchecked;
             base.OnUnchecked(e);
         }
 
@@ -100,7 +102,8 @@ namespace Renmerix.Controls
         private void control_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Disabled state dims the image to 30% and swaps the text brush; the checked and
-            // unchecked foreground brushes are overwritten until they are set again.
+            // unchecked foreground brushes are overwritten until they are set again or the state
+            // changes.
             _image.Opacity = IsEnabled ? 1.0 : 0.3;
             _textBlock.Foreground = (Brush)FindResource(IsEnabled ? "ControlTextBrush" : "DisabledTextBrush");
         }
@@ -230,8 +233,8 @@ namespace Renmerix.Controls
             set
             {
                 _foregroundChecked = value;
-                // Text is only recoloured while the matching state is active; the control never
-                // reapplies these brushes when it is checked or unchecked.
+                // Text is only recoloured while the matching state is active; checking or unchecking
+                // the control applies the brush of the new state.
                 if ((bool)IsChecked && _textBlock != null)
                 {
                     _textBlock.Foreground = _foregroundChecked;

@@ -116,6 +116,17 @@ namespace Renmerix.Controls
             base.OnMouseLeftButtonUp(e);
         }
 
+        protected override void OnLostMouseCapture(MouseEventArgs e)
+        {
+            // A capture lost before the release, e.g. on window deactivation, also ends the pan.
+            if (IsPanning)
+            {
+                FinishPan();
+            }
+
+            base.OnLostMouseCapture(e);
+        }
+
         public Brush InnerBackground
         {
             get => _backgroundBrush;

@@ -48,6 +48,7 @@ namespace Renmerix.Controls
         {
             if (string.IsNullOrEmpty(textBlock.Text) || textBlock.ActualWidth == 0 || textBlock.TextWrapping != TextWrapping.NoWrap)
             {
+                ToolTipService.SetToolTip(textBlock, null);
                 return;
             }
 

@@ -45,6 +45,7 @@ internal abstract class ToggleButtonEx : ToggleButton
                 OnBigMouseMove(e);
             }
         }
+        base.OnMouseMove(e);
         // Always handled, even without a drag, so ancestors never get MouseMove from this button.
         e.Handled = true;
     }

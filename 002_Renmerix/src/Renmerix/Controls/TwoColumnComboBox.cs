@@ -419,7 +419,7 @@ namespace Renmerix.Controls
       // When the mouse is over the button, the button's own click will uncheck it; unchecking it
       // here too would reopen the popup.
       _btnButton.Unchecked -= btnButton_Unchecked;
-      if (_btnButton != Mouse.DirectlyOver)
+      if (!_btnButton.IsMouseOver)
         _btnButton.IsChecked = false;
       _btnButton.Unchecked += btnButton_Unchecked;
 

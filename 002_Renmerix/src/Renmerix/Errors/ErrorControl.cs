@@ -128,9 +128,9 @@ namespace Renmerix.Errors
                 }
             }
             
-            // A CallError or shown LicenseError with an inner exception gets a second Details
-            // button here, since this check is independent of the one above.
-            if (Mode == RuntimeEventControlMode.Sidebar && Error.InnerException != null)
+            // An error with an inner exception gets a Details button here unless the custom content
+            // check above already added one.
+            if (Mode == RuntimeEventControlMode.Sidebar && Error.InnerException != null && !HasCustomContent(Error))
             {
                 // Show details button
 

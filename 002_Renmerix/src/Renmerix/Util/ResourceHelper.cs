@@ -26,7 +26,9 @@ namespace Renmerix.Util
             if (!string.IsNullOrEmpty(path))
                 path = CSContracts.Util.StringUtil.PrependIfNotStartsWith(path, "/");
 
-            return new System.Drawing.Icon(Application.GetResourceStream(new Uri("pack://application:,,," + path + "/" + name + ".ico")).Stream);
+            // The icon copies the stream's data, so the stream can be disposed once it is built.
+            using var stream = Application.GetResourceStream(new Uri("pack://application:,,," + path + "/" + name + ".ico")).Stream;
+            return new System.Drawing.Icon(stream);
         }
 
         public static ResourceDictionary GetResourceDictionary(string name, string path)

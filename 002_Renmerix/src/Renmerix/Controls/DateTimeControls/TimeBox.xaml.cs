@@ -18,9 +18,8 @@ namespace Renmerix.Controls.DateTimeControls
             // In 12-hour mode the list runs 1 to 12 and the AM/PM box supplies the half of the
             // day; otherwise the list runs 0 to 23.
             cboHour.ItemsSource = _useAmPmDesignator ? CollectionUtil.IntList(1, 12, 1) : CollectionUtil.IntList(0, 23, 1);
-            // Minutes come in steps of five as two-digit strings, "00" to "55", so Minute can only
-            // select a multiple of five.
-            cboMinute.ItemsSource = CollectionUtil.IntList(0, 55, 5).Select(obj => obj.ToString(MinuteFormat));
+            // Minutes come as two-digit strings, "00" to "59", so Minute can select any minute.
+            cboMinute.ItemsSource = CollectionUtil.IntList(0, 59, 1).Select(obj => obj.ToString(MinuteFormat));
 
             //Default to index 0 or render item blank if bind from viewmodel happens before control load event
             cboHour.SelectedIndex = 0;
@@ -101,8 +100,7 @@ namespace Renmerix.Controls.DateTimeControls
         public int Minute
         {
             get => System.Convert.ToInt32(cboMinute.SelectedItem);
-            // The value is formatted as "00" to match the item strings; a minute that is not a
-            // multiple of five matches no item.
+            // The value is formatted as "00" to match the item strings.
             set => cboMinute.SelectedItem = value.ToString(MinuteFormat);
         }
     }

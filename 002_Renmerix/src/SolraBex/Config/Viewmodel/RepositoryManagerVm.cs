@@ -184,9 +184,9 @@ namespace SolraBex.Config.Viewmodel
                     return;
                 }
 
-                // This source is never cancelled or given a timeout, so the catch for
-                // OperationCanceledException only covers cancellation raised elsewhere and stays
-                // silent.
+                // This source is never cancelled or given a timeout; the silent catch for
+                // OperationCanceledException applies only to its own cancellation, so one raised
+                // elsewhere, e.g. an HTTP timeout, is reported as a failure.
                 var cts = new CancellationTokenSource();
                 try
                 {
@@ -223,7 +223,7 @@ namespace SolraBex.Config.Viewmodel
 
                     await _uiNotificationService.ShowNotification("Test connection succeeded, authenticated as '" + who + "'.");
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException) when (cts.IsCancellationRequested)
                 {
                 }
                 catch (Exception e1)

@@ -184,9 +184,9 @@ namespace Renmerix.Controls
         }
 
         /// <summary>
-        /// The hash comes from the item, not from its value or the value comparer, so two equal
-        /// items can hash differently.
+        /// The hash comes from the value, through the value comparer when there is one, so equal
+        /// items hash alike.
         /// </summary>
-        public int GetHashCode(MissableItem obj) => obj.GetHashCode();
+        public int GetHashCode(MissableItem obj) => _valueComparer?.GetHashCode(obj.Value) ?? obj.Value.GetHashCode();
     }
 }

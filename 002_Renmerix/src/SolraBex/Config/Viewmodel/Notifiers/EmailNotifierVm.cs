@@ -63,7 +63,7 @@ namespace SolraBex.Config.Viewmodel.Notifiers
             IsTestingNow = true;
             try
             {
-                var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
+                using var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
                 var sender = _notifierFactory.GetNotifier(ProjectFailureNotifierType.Email);
                 await sender.Notify(GetSampleNotificationDigest(), cts.Token);
                 await _notificationService.ShowNotification("Notification sent");

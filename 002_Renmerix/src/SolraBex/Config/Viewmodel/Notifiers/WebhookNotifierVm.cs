@@ -160,7 +160,7 @@ public string Template
             IsTestingNow = true;
             try
             {
-                var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
+                using var cts = new CancellationTokenSource(TimeSpan.FromMinutes(1));
                 var sender = _notifierFactory.GetNotifier(ProjectFailureNotifierType.Webhook);
                 await sender.Notify(GetSampleNotificationDigest(), cts.Token);
                 await _notificationService.ShowNotification("Notification sent");

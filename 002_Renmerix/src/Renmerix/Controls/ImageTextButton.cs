@@ -161,13 +161,14 @@ namespace Renmerix.Controls
 
         /// <summary>
         /// Rebuilds the grid from scratch on every Orientation or ShowImageAfterText change. All
-        /// children are detached and re-added.
+        /// children are detached and re-added, except an overlay, which has to be added again.
         /// </summary>
         void InitializeContent()
         {
             _grid.ColumnDefinitions.Clear();
             _grid.RowDefinitions.Clear();
             _grid.Children.Clear();
+            _overlay = null;
 
             if (_orientation == Orientation.Horizontal)
             {

@@ -221,9 +221,9 @@ namespace Renmerix.Controls
 
         public new void Focus()
         {
-            // An index above the last button would throw here, because SetSelectedIndex ignores
-            // such an index but does not reset it.
-            if (SelectedIndex > -1)
+            // An index above the last button is not reset by SetSelectedIndex, so it falls back
+            // to the first button like no selection.
+            if (SelectedIndex > -1 && SelectedIndex < RadioButtons.Count)
             {
                 RadioButtons[SelectedIndex].Focus();
             }
@@ -304,9 +304,9 @@ namespace Renmerix.Controls
             }
             set
             {
-                // Tags are compared by reference, so a boxed value type never matches a different
-                // box holding the same value.
-                RadioButton rb = RadioButtons.SingleOrDefault(obj => obj.Tag == value);
+                // Tags are compared by value, so a boxed value type matches a different box
+                // holding the same value.
+                RadioButton rb = RadioButtons.SingleOrDefault(obj => Equals(obj.Tag, value));
                 if (rb is not null)
                 {
                     RadioButtons.Except(new[] { rb })

@@ -109,6 +109,10 @@ namespace Renmerix.Controls
                 AddItem(item);
             }
             SetAvailabilityOfControls();
+            if (_isReadOnly)
+            {
+                MakeReadOnly(_hideEditButtons);
+            }
         }
 
 
@@ -406,7 +410,7 @@ namespace Renmerix.Controls
                     {
                         // 1st column
                         List<string> pastedValues = new List<string>();
-                        for (int textRow = noHeader ? 0 : 1; textRow <= Math.Min(ds.Length, max) - 1; textRow++)
+                        for (int textRow = noHeader ? 0 : 1; textRow <= ds.Length - 1; textRow++)
                         {
                             FSContracts.Cell cell = ds.RefCell(0, textRow);
                             if (!cell.IsEmpty)
@@ -433,7 +437,7 @@ namespace Renmerix.Controls
                             SetAvailabilityOfControls();
                             OnItemsChanged(EventArgs.Empty);
 
-                            if (ds.Length > max)
+                            if (pastedValues.Count > max)
                             {
                                 MessageBoxHelper.InformationMessageBox($"Couldn't paste all values. Only the first {max} were pasted so that the number of values wouldn't exceed the allowed maximum.", this);
                             }
@@ -475,6 +479,7 @@ namespace Renmerix.Controls
             catch (Exception ex)
             {
                 Mouse.OverrideCursor = null;
+                ProgressManager.HideProgressWindow();
                 MessageBoxHelper.ErrorMessageBox("An error has occurred:\r\n" + ex.Message, this);
                 return string.Empty;
             }

@@ -85,21 +85,16 @@ internal class TextBoxEx : TextBox
         Template = (ControlTemplate)FindResource("RenmerixEntryHelperTextBox");
         ApplyTemplate();
 
-        // Each call adds another MouseLeftButtonUp handler, so configuring twice runs the helper
-        // twice per click.
+        // The MouseLeftButtonUp handler is removed before it is added, so configuring twice still
+        // runs the helper once per click.
         _buttonBorder = (Border)GetTemplateChild("PART_ButtonBorder");
         if (_buttonBorder != null)
         {
             // Only the sync callback is set here; if an async one was set earlier it stays but is
             // never reached, since the sync branch is checked first.
             _entryHelperButtonClick = click;
-            _buttonBorder.MouseLeftButtonUp += delegate(object sender, MouseButtonEventArgs e)
-            {
-                InvokeEntryHelperButtonClick();
-                // Marked handled so the click on the button does not also reach the text box
-                // beneath it.
-                e.Handled = true;
-            };
+            _buttonBorder.MouseLeftButtonUp -= buttonBorder_MouseLeftButtonUp;
+            _buttonBorder.MouseLeftButtonUp += buttonBorder_MouseLeftButtonUp;
         }
 
         _img = (Image)GetTemplateChild("PART_DialogIcon");
@@ -115,6 +110,14 @@ internal class TextBoxEx : TextBox
             _bdrMissing.ToolTip = Localizer.Localize("Missing");
         }
         SetAvailabilityOfControls();
+    }
+
+    private void buttonBorder_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+    {
+        InvokeEntryHelperButtonClick();
+        // Marked handled so the click on the button does not also reach the text box
+        // beneath it.
+        e.Handled = true;
     }
 
     /// <summary>
@@ -139,11 +142,8 @@ internal class TextBoxEx : TextBox
             // Used only while no sync callback is set, as InvokeEntryHelperButtonClick tries the
             // sync one first.
             _entryHelperButtonClickAsync = clickAsync;
-            _buttonBorder.MouseLeftButtonUp += delegate(object sender, MouseButtonEventArgs e)
-            {
-                InvokeEntryHelperButtonClick();
-                e.Handled = true;
-            };
+            _buttonBorder.MouseLeftButtonUp -= buttonBorder_MouseLeftButtonUp;
+            _buttonBorder.MouseLeftButtonUp += buttonBorder_MouseLeftButtonUp;
         }
 
         _img = (Image)GetTemplateChild("PART_DialogIcon");
@@ -190,9 +190,8 @@ internal class TextBoxEx : TextBox
         {
             _bdrMissing.ToolTip = Localizer.Localize("Missing");
         }
-        // Starts disabled; the initial Text is not checked, so a box that already holds text shows
-        // a disabled clear button until the next edit.
-        EnableEntryHelperButton(false);
+        // Starts enabled only when the box already holds text.
+        EnableEntryHelperButton(!string.IsNullOrEmpty(Text));
 
         TextChanged += delegate(object s, TextChangedEventArgs e) { EnableEntryHelperButton(!string.IsNullOrEmpty(Text)); };
     }

@@ -25,8 +25,8 @@ internal class ToggleSelector : UserControl
     };
 
     /// <summary>
-    /// -1 means no selection; SelectedIndex never sets it back to -1, and neither UnselectAll nor
-    /// Clear resets it.
+    /// -1 means no selection; setting SelectedIndex to -1, UnselectAll, Clear and Options reset
+    /// it.
     /// </summary>
     private int _selectedIndex = -1;
 
@@ -177,23 +177,24 @@ internal class ToggleSelector : UserControl
 
     public void Clear()
     {
-        // Handlers are removed before the children go, but the selected index is kept, so a stale
-        // index can point past the new buttons.
+        // Handlers are removed before the children go, and the selected index is reset, so it
+        // cannot point past the new buttons.
         ToggleButtons.ForEach(btn =>
         {
             btn.Checked -= toggleButton_Checked;
             btn.Click -= toggleButton_Click;
         });
         _panel.Children.Clear();
+        _selectedIndex = -1;
     }
 
     public int ButtonCount => _panel.Children.Count;
 
     public void UnselectAll()
     {
-        // Checked does not fire on uncheck, so SelectedIndex and SelectedTag still report the old
-        // button.
+        // Checked does not fire on uncheck, so the selected index is reset here.
         ToggleButtons.ForEach(btn => btn.IsChecked = false);
+        _selectedIndex = -1;
     }
 
     private void toggleButton_Checked(object sender, RoutedEventArgs e)
@@ -249,9 +250,8 @@ internal class ToggleSelector : UserControl
                 return;
             }
 
-            // An out-of-range value throws here; the list holds no nulls, so the null check always
-            // passes.
-            var newBtn = ToggleButtons[value];
+            // A value past the last button throws here; -1 gives no button, and all are unchecked.
+            var newBtn = value > -1 ? ToggleButtons[value] : null;
             if (newBtn != null)
             {
                 ToggleButtons.Except(new[] { newBtn }).ToList().ForEach(btn =>
@@ -266,6 +266,10 @@ internal class ToggleSelector : UserControl
                 newBtn.Checked -= toggleButton_Checked;
                 newBtn.IsChecked = true;
                 newBtn.Checked += toggleButton_Checked;
+            }
+            else
+            {
+                ToggleButtons.ForEach(btn => btn.IsChecked = false);
             }
 
             // Stored and raised only after the buttons reflect the new choice, so handlers read a
@@ -398,7 +402,7 @@ internal class ToggleSelector : UserControl
 
     /// <summary>
     /// Semicolon-separated labels, for example "A;B;C" gives three buttons. Setting it replaces all
-    /// buttons without removing handlers or resetting the selection.
+    /// buttons and resets the selection, without removing handlers.
     /// </summary>
     public string? Options
     {
@@ -411,6 +415,7 @@ internal class ToggleSelector : UserControl
             }
 
             _panel.Children.Clear();
+            _selectedIndex = -1;
             if (!string.IsNullOrEmpty(value))
             {
                 var parsed = value.Split(';');

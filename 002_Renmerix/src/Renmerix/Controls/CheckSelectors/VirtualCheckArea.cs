@@ -330,14 +330,24 @@ namespace Renmerix.Controls.CheckSelectors
             get => _scrollOwner;
             set
             {
-                _scrollOwner = value;
-                // A handler is added on every assignment, so setting the owner more than once
-                // makes UpdateView run more than once per scroll.
-                _scrollOwner.ScrollChanged += (s, e1) =>
+                if (_scrollOwner != null)
                 {
-                    UpdateView();
-                };
+                    _scrollOwner.ScrollChanged -= scrollOwner_ScrollChanged;
+                }
+
+                _scrollOwner = value;
+                // The handler is moved from the previous owner, so UpdateView runs once per scroll
+                // of the current owner only.
+                if (_scrollOwner != null)
+                {
+                    _scrollOwner.ScrollChanged += scrollOwner_ScrollChanged;
+                }
             }
+        }
+
+        private void scrollOwner_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            UpdateView();
         }
 
 

@@ -220,8 +220,14 @@ namespace Renmerix.Controls.DataGrid
         {
             // ScrollChanged is subscribed on Loaded because ScrollOwner is assigned by the
             // ScrollViewer only after construction. Any scroll, including one caused by the
-            // scrollbars, then redraws the custom-drawn content.
-            this.ScrollOwner.ScrollChanged += (s2, e2) => { this.InvalidateVisual(); };
+            // scrollbars, then redraws the custom-drawn content. Loaded can run again, so the
+            // handler is removed first and stays attached only once.
+            this.ScrollOwner.ScrollChanged -= scrollOwner_ScrollChanged;
+            this.ScrollOwner.ScrollChanged += scrollOwner_ScrollChanged;
+        }
+        private void scrollOwner_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            this.InvalidateVisual();
         }
         private void timerAutoScroll_Tick(object sender, EventArgs e)
         {
@@ -1001,8 +1007,9 @@ namespace Renmerix.Controls.DataGrid
             }
             else
             {
-                // Accept changes by clicking outside the editbox
-                AcceptCellEditing();
+                // Accept changes by clicking outside the editbox; a rejected text keeps the
+                // editor on its cell
+                if (!AcceptCellEditing()) return;
                 // A left press on a resize edge starts a resize. The start point and width are
                 // saved, and the mouse is captured so the drag keeps working outside the control.
                 if (columnHeaderIndex > -1 && e.ChangedButton == MouseButton.Left)
@@ -1306,7 +1313,8 @@ namespace Renmerix.Controls.DataGrid
             if (e.ChangedButton == MouseButton.Left)
             {
                 bool columnMenuOpened = false;
-                if (_resizeColumn > -1)
+                bool columnResized = _resizeColumn > -1;
+                if (columnResized)
                 {
                     ColumnResizedCallback?.Invoke(_resizeColumn, _columns[_resizeColumn].Width);
                     _resizeColumn = -1;
@@ -1326,7 +1334,7 @@ namespace Renmerix.Controls.DataGrid
                 }
                 // The column click fires only when this release neither ended a resize nor opened
                 // the column menu.
-                if (_resizeColumn == -1 && !columnMenuOpened && ColumnClickCallback != null && _clickColumn > -1)
+                if (!columnResized && !columnMenuOpened && ColumnClickCallback != null && _clickColumn > -1)
                 {
                     ColumnClickCallback(_clickColumn);
                     _clickColumn = -1;
@@ -1360,7 +1368,7 @@ namespace Renmerix.Controls.DataGrid
             _toolTip.IsOpen = false;
             // The hover highlight is kept while the column menu is open, because the menu takes
             // the mouse away from the control.
-            if (HasColumnHoverMenu && !ColumnContextMenu.IsOpen && (_hoveredMenuColumn != -1 || _isMenuHovered))
+            if (HasColumnHoverMenu && (ColumnContextMenu == null || !ColumnContextMenu.IsOpen) && (_hoveredMenuColumn != -1 || _isMenuHovered))
             {
                 _hoveredMenuColumn = -1;
                 _isMenuHovered = false;
@@ -1676,7 +1684,7 @@ namespace Renmerix.Controls.DataGrid
                         // Commit Cell Editing
                         if (IsEditable)
                         {
-                            AcceptCellEditing();
+                            if (!AcceptCellEditing()) { e.Handled = true; break; }
 
                             if (this.ActiveColumn + 1 > this.Columns.Count - 1)
                             {
@@ -1973,9 +1981,9 @@ namespace Renmerix.Controls.DataGrid
             return this.HeaderHeight + index * this.RowHeight;
         }
         /// <summary>
-        /// The checkbox occupies content x from 4 to 17 in column 0 and a 13-pixel square
-        /// vertically centred in the row. Both coordinates are shifted into content space before
-        /// the test.
+        /// The checkbox occupies content x from 4 to 17 past the row header strip in column 0 and
+        /// a 13-pixel square vertically centred in the row. Both coordinates are shifted into
+        /// content space before the test.
         /// </summary>
         private bool LocationBelongsToCheckBox(double x, double y, int col, int row)
         {
@@ -1983,7 +1991,7 @@ namespace Renmerix.Controls.DataGrid
             const int CheckBoxOffset = 4;
             const int CheckBoxWidth = 13;
             const int CheckBoxHeight = 13;
-            double xStart = CheckBoxOffset;
+            double xStart = _rowHeaderWidth + CheckBoxOffset;
             double yStart = HeaderHeight + RowHeight * row + (RowHeight - CheckBoxHeight) / 2;
             bool isOnCheckBox = (x + HorizontalOffset).IsBetween(xStart, xStart + CheckBoxWidth, true) && (y + VerticalOffset).IsBetween(yStart, yStart + CheckBoxHeight, true);
             return isOnCheckBox;
@@ -2123,12 +2131,10 @@ namespace Renmerix.Controls.DataGrid
         private void txtEdit_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter commits and moves to the next row, staying on the last row. If
-            // AcceptCellTextCallback rejects the text, editing continues, but the row still
-            // advances.
+            // AcceptCellTextCallback rejects the text, editing continues on the same row.
             if (e.Key == Key.Return)
             {
-                AcceptCellEditing();
-                if (this.ActiveRow < this.RowCount - 1)
+                if (AcceptCellEditing() && this.ActiveRow < this.RowCount - 1)
                 {
                     this.ActiveRow++;
                     Update();

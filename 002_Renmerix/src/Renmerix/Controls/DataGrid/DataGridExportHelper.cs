@@ -129,7 +129,7 @@ namespace Renmerix.Controls.DataGrid
                     var s = GetCellText(dataGrid, col, row);
 
                     // format for Excel
-                    s = s.Replace("\t", "    "); // tab -> 4 spaces
+                    s = s?.Replace("\t", "    "); // tab -> 4 spaces
 
                     sb.Append(s);
 
@@ -174,7 +174,7 @@ namespace Renmerix.Controls.DataGrid
                     var s = GetCellText(dataGrid, col, row);
 
                     // format for Excel
-                    s = s.Replace("\t", "    "); // tab -> 4 spaces
+                    s = s?.Replace("\t", "    "); // tab -> 4 spaces
 
                     sb.Append(s);
 

@@ -95,6 +95,10 @@ public sealed partial class OptionsViewModel : INotifyPropertyChanged
                 await m_dialogService.ShowError(result.Item1);
             }
         }
+        else
+        {
+            await m_dialogService.ShowError("Failed to save the configuration.");
+        }
     }
 
     /// <summary>

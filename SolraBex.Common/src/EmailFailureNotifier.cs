@@ -59,7 +59,7 @@ internal sealed class EmailFailureNotifier : SolraBex.Common.Services.Notifiers.
             // A null inner-message array is treated as empty so the loop below needs no null
             // check.
             string[] innerMessages = error.InnerMessages ?? System.Array.Empty<string>();
-            if (x.cy(innerMessages)) {
+            if (innerMessages.Length > 0) {
                 builder.AppendFormat(CacheHelpers.bq(1886661173));
                 foreach (string innerMessage in innerMessages) {
                     // Each inner message reuses the same format and the parent error's encoded
@@ -83,7 +83,7 @@ internal sealed class EmailFailureNotifier : SolraBex.Common.Services.Notifiers.
             throw new System.Exception(CacheHelpers.bq(1886664397));
         }
         // The template argument is ignored by RenderTemplate, so null is passed.
-        string body = this.RenderTemplate((string)null, digest);
+        string body = this.RenderTemplate(null, digest);
         string subject = this.configuration.EmailConfig.SubjectPrefix + CacheHelpers.bq(1886664227);
         SolraBex.Common.Services.EmailNotificationCredentials credentials = this.credentialVault.LoadGlobalCredentialRecord<SolraBex.Common.Services.EmailNotificationCredentials>(CacheHelpers.bq(1886662672), CacheHelpers.bq(1886662658));
         // Both account and password must be non-blank; the domain may be missing and is passed on
@@ -119,68 +119,5 @@ internal sealed class EmailFailureNotifier : SolraBex.Common.Services.Notifiers.
             Renmerix.CSContracts.Logging.Loggers.App.Error(CacheHelpers.bq(1886664262), ex.Message);
             throw;
         }
-    }
-}
-
-internal sealed partial class LiteralToken : SolraBex.Common.CommandLine.Tokens.Token {
-    private readonly string text;
-
-    public LiteralToken(string text) {
-        this.text = text;
-    }
-
-    public override string ToString() {
-        return bv();
-    }
-}
-
-internal sealed partial class IdentifierToken : SolraBex.Common.CommandLine.Tokens.Token {
-    private readonly string name;
-
-    public IdentifierToken(string name) {
-        this.name = name;
-    }
-
-    public override string ToString() {
-        return cc();
-    }
-}
-
-internal sealed partial class ArgumentToken : SolraBex.Common.CommandLine.Tokens.Token {
-    private readonly string name;
-
-    private readonly string value;
-
-    public ArgumentToken(string name, string value) {
-        this.name = name;
-        this.value = value;
-    }
-
-    public override string ToString() {
-        return cj() + CacheHelpers.bq(1886665588) + ck();
-    }
-}
-
-internal sealed partial class SwitchToken : SolraBex.Common.CommandLine.Tokens.Token {
-    private readonly string name;
-
-    public SwitchToken(string name) {
-        this.name = name;
-    }
-
-    public override string ToString() {
-        return CacheHelpers.bq(1886665477) + cq();
-    }
-}
-
-internal sealed partial class ValueToken : SolraBex.Common.CommandLine.Tokens.Token {
-    private readonly string value;
-
-    public ValueToken(string value) {
-        this.value = value;
-    }
-
-    public override string ToString() {
-        return cx();
     }
 }

@@ -101,7 +101,7 @@ namespace SolraBex.Common.Services
             catch (Exception exc)
             {
                 ApplicationLog.EtwLogError("Failed to create folder '" + ManufacturerFolder + "'. " + exc.Message);
-                Environment.Exit(501);
+                Environment.Exit(SolraBexExitCodes.InvalidConfiguration);
             }
 
             try
@@ -114,7 +114,7 @@ namespace SolraBex.Common.Services
             catch (Exception exc)
             {
                 ApplicationLog.EtwLogError("Failed to create folder '" + ProgramDataFolder + "'. " + exc.Message);
-                Environment.Exit(501);
+                Environment.Exit(SolraBexExitCodes.InvalidConfiguration);
             }
 
             try
@@ -127,7 +127,7 @@ namespace SolraBex.Common.Services
             catch (Exception exc)
             {
                 ApplicationLog.EtwLogError("Failed to create folder '" + ApplicationLogFolder + "'. " + exc.Message);
-                Environment.Exit(501);
+                Environment.Exit(SolraBexExitCodes.InvalidConfiguration);
             }
 
             try
@@ -140,7 +140,7 @@ namespace SolraBex.Common.Services
             catch (Exception exc)
             {
                 ApplicationLog.EtwLogError("Failed to create folder '" + OtherLogsFolder + "'. " + exc.Message);
-                Environment.Exit(501);
+                Environment.Exit(SolraBexExitCodes.InvalidConfiguration);
             }
         }
     }

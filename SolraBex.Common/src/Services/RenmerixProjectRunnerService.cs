@@ -125,7 +125,7 @@ namespace SolraBex.Common.Services
 
                     // Any run error yields exit code 1, distinct from the load codes and from 500
                     // for exceptions.
-                    return 1;
+                    return SolraBexExitCodes.OkRunWithErrors;
                 }
 
                 await Console.Out.WriteLineAsync("SolraBex Completed");
@@ -141,7 +141,7 @@ namespace SolraBex.Common.Services
                 }
 
                 // Zero result code means project ran without errors.
-                return 0;
+                return SolraBexExitCodes.Ok;
             }
             catch (AggregateException ex)
             {
@@ -154,7 +154,7 @@ namespace SolraBex.Common.Services
                     System.Threading.CancellationToken.None);
 
                 // 500 marks an unexpected exception, whichever catch handles it.
-                return 500;
+                return SolraBexExitCodes.GeneralFailure;
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace SolraBex.Common.Services
                     NotificationDigest.FromException(ex, options),
                     System.Threading.CancellationToken.None);
 
-                return 500;
+                return SolraBexExitCodes.GeneralFailure;
             }
         }
 
@@ -183,7 +183,7 @@ namespace SolraBex.Common.Services
 
             if (!File.Exists(options.ProjectFilename))
             {
-                return LoadedProject.Failure(400, $"Project not found: {options.ProjectFilename}");
+                return LoadedProject.Failure(SolraBexExitCodes.ErrorInvalidArguments, $"Project not found: {options.ProjectFilename}");
             }
 
             // An empty log path puts the log next to the project file, e.g. C:\p\a.renmerix gives
@@ -191,7 +191,7 @@ namespace SolraBex.Common.Services
             var logFolder = string.IsNullOrEmpty(options.ProjectLogPath) ? Path.GetDirectoryName(Path.GetFullPath(options.ProjectFilename)) : options.ProjectLogPath;
             if (!Directory.Exists(logFolder))
             {
-                return LoadedProject.Failure(400, $"ProjectLogPath does not exist: {logFolder}. Create it or change the value.");
+                return LoadedProject.Failure(SolraBexExitCodes.ErrorInvalidArguments, $"ProjectLogPath does not exist: {logFolder}. Create it or change the value.");
             }
 
             var logFile = Path.Combine(logFolder, $"{Path.GetFileName(options.ProjectFilename)}.log");
@@ -206,7 +206,7 @@ namespace SolraBex.Common.Services
 
             if (!_dataTypesMapProvider.InitializeDataTypesMap())
             {
-                return LoadedProject.Failure(501, "Failed to initialize the data types map.");
+                return LoadedProject.Failure(SolraBexExitCodes.InvalidConfiguration, "Failed to initialize the data types map.");
             }
 
             var project = new Project();
@@ -246,12 +246,12 @@ namespace SolraBex.Common.Services
             if (!result.ErrorCode.HasValue)
             {
                 Console.WriteLine("OK ");
-                Environment.Exit(0);
+                Environment.Exit(SolraBexExitCodes.Ok);
                 // Environment.Exit does not return, so this return is never reached.
                 return;
             }
 
-            Console.WriteLine("ERR: " + SolraBexExitCodes.Explain(result.ErrorCode.Value) + "");
+            Console.WriteLine("ERR: " + SolraBexExitCodes.Explain(result.ErrorCode.Value));
             Environment.Exit(result.ErrorCode.Value);
         }
 

@@ -74,7 +74,7 @@ public class UsageService
                                                  .Split(new [] { Environment.NewLine }, StringSplitOptions.None);
         int lcur_pos;
         // Two columns are reserved for the margin placed in front of every printed line.
-        int width = ConsoleUsableWidth() - 2;
+        int width = ConsoleUsableWidth() - margin.Length;
 
         Console.WriteLine(label);
         foreach (string line in lines)

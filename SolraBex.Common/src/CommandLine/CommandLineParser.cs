@@ -43,15 +43,15 @@ public partial class CommandLineParser
     /// <summary>
     /// Case-insensitive, so any casing of a help switch triggers help.
     /// </summary>
-    private static readonly HashSet<string> helpOptionNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { WellKnownSwitches.HELP, WellKnownSwitches.HELPLONG, WellKnownSwitches.HELPFRIENDLY, WellKnownSwitches.HELPVERBOSE, WellKnownSwitches.HELPEXAMPLES,
+    private static readonly HashSet<string> helpOptionNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { WellKnownSwitches.HELP, WellKnownSwitches.HELPLONG, WellKnownSwitches.HELPFRIENDLY, WellKnownSwitches.HELPLONG_SLASH, WellKnownSwitches.HELP_DASH,
         WellKnownSwitches.SHORTHELP, WellKnownSwitches.SHORTHELP_SLASH };
-    private static Parser<string> DoubleDashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.SINGLE_QUOTE_STRING).Select(_ => _.ToString()));
-    private static Parser<string> SlashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.DOUBLE_QUOTE_STRING).Select(_ => _.ToString()));
-    private static Parser<string> DashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.BACKQUOTE_QUOTE_STRING).Select(_ => _.ToString()));
+    private static Parser<string> DoubleDashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.DOUBLE_DASH_PREFIX).Select(_ => _.ToString()));
+    private static Parser<string> SlashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.SLASH_PREFIX).Select(_ => _.ToString()));
+    private static Parser<string> DashPrefix = Sprache.Parse.Text(Sprache.Parse.String(WellKnownSwitches.DASH_PREFIX).Select(_ => _.ToString()));
     private static Parser<char> quoteParser = Sprache.Parse.Char('"');
 
     // A token matched by a regular expression.
-    private static readonly Parser<Token> regexTokenParser = Sprache.Parse.Token(Sprache.Parse.Regex(WellKnownSwitches.ESCAPED_SPACE_REMOVER)).Select(_ => new LiteralToken(_));
+    private static readonly Parser<Token> regexTokenParser = Sprache.Parse.Token(Sprache.Parse.Regex(WellKnownSwitches.OPTION_WORD_PATTERN)).Select(_ => new LiteralToken(_));
 
     // Any non-whitespace character.
     private static readonly Parser<Token> pathTokenParser = OptionallyEscapedString(Sprache.Parse.AnyChar).Select(_ => new IdentifierToken(_));
@@ -123,7 +123,7 @@ public partial class CommandLineParser
         // Used when the value is not wrapped in quotes; the pattern reuses the escaped-space
         // expression and adds the escaped double-quote string.
         var matched =
-            from characters in Sprache.Parse.Regex(WellKnownSwitches.ESCAPED_SPACE_REMOVER + Regex.Escape(WellKnownSwitches.DOUBLE_QUOTE_STRING)).Token()
+            from characters in Sprache.Parse.Regex(WellKnownSwitches.OPTION_WORD_PATTERN + Regex.Escape(WellKnownSwitches.PROJECT_FILE_EXTENSION)).Token()
             select new ValueToken(characters);
 
         // A leading quote commits to the quoted form, as in OptionallyEscapedString.
@@ -187,10 +187,10 @@ public partial class CommandLineParser
 
         // Any switch token left after tokenising is reported as malformed, using the first one's
         // description.
-        var nt = args.OfType<SwitchToken>().FirstOrDefault();
-        if (nt != null)
+        var switchToken = args.OfType<SwitchToken>().FirstOrDefault();
+        if (switchToken != null)
         {
-            return new InvalidOptions(ParsingErrorKind.Malformed, nt.Describe());
+            return new InvalidOptions(ParsingErrorKind.Malformed, switchToken.Describe());
         }
 
         // Entering step 3
@@ -233,16 +233,16 @@ public partial class CommandLineParser
         if (args[0] is IdentifierToken firstArg)
         {
             // Only the file name is compared, so "C:\tools\renmerix.exe" and "renmerix.exe" both match.
-            var lowerCasedFileName = Path.GetFileName(firstArg.GetText().Trim('"'));
-            var entryAssemblyNoExtension = Path.GetFileNameWithoutExtension(lowerCasedFileName);
-            var entryAssemblyExtension = Path.GetExtension(lowerCasedFileName);
+            var fileName = Path.GetFileName(firstArg.GetText().Trim('"'));
+            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
+            var fileExtension = Path.GetExtension(fileName);
 
             // The first argument is dropped when it has a .NET executable or library extension, or
             // when it names this process or the entry assembly, quotes ignored and case aside.
-            if (entryAssemblyExtension.Equals(WellKnownTokens.DotNetExecutableFileExtension, StringComparison.OrdinalIgnoreCase)
-                || entryAssemblyExtension.Equals(WellKnownTokens.DotNetLibraryFileExtension, StringComparison.OrdinalIgnoreCase)
-                || NormalizeArgument(entryAssemblyNoExtension).Equals(NormalizeArgument(curProcName), StringComparison.OrdinalIgnoreCase)
-                || NormalizeArgument(entryAssemblyNoExtension).Equals(NormalizeArgument(maybeCLIAssemblyName), StringComparison.OrdinalIgnoreCase))
+            if (fileExtension.Equals(WellKnownTokens.DotNetExecutableFileExtension, StringComparison.OrdinalIgnoreCase)
+                || fileExtension.Equals(WellKnownTokens.DotNetLibraryFileExtension, StringComparison.OrdinalIgnoreCase)
+                || NormalizeArgument(fileNameWithoutExtension).Equals(NormalizeArgument(curProcName), StringComparison.OrdinalIgnoreCase)
+                || NormalizeArgument(fileNameWithoutExtension).Equals(NormalizeArgument(maybeCLIAssemblyName), StringComparison.OrdinalIgnoreCase))
             {
                 // Only position 0 is checked; the same name later in the line is kept as an
                 // argument.

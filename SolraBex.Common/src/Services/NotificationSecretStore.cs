@@ -5,7 +5,7 @@ namespace SolraBex.Common.Services;
 
 /// <summary>
 /// Where the notification secrets (e-mail account, server space passwords) are kept: the credential
-/// vault under <see cref="PathService.CredValutPath"/>.
+/// vault under <see cref="PathService.CredVaultPath"/>.
 /// </summary>
 public static class NotificationSecretStore
 {
@@ -16,6 +16,6 @@ public static class NotificationSecretStore
 
 	public static CredentialVaultConfiguration UsingConfiguration(this CredentialVaultConfiguration defaults, ProgramConfiguration configuration)
 	{
-		return defaults with { StorageFolder = PathService.CredValutPath };
+		return defaults with { StorageFolder = PathService.CredVaultPath };
 	}
 }

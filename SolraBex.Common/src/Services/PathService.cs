@@ -37,7 +37,7 @@ namespace SolraBex.Common.Services
             }
         }
 
-        public static string CredValutPath
+        public static string CredVaultPath
         {
             get
             {

@@ -7,5 +7,5 @@ public partial class RunProjectBuilder
 	public const string ArgGenerateDocs = "/docs";
 	public const string ArgGenerateReport = "/report";
 	public const string ArgRunAsync = "/async";
-	public const string ArgUseUseLegacyParser = "/legacyparser";
+	public const string ArgUseLegacyParser = "/legacyparser";
 }

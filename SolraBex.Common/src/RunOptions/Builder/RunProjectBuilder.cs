@@ -30,11 +30,11 @@ public partial class RunProjectBuilder : BuilderBase
 		actions = new(StringComparer.OrdinalIgnoreCase)
 		{
 			{ ArgParameter, this.ValidateParameterOption },
-			{ ArgProjectLog, ValidateProjectOption },
+			{ ArgProjectLog, ValidateProjectLogOption },
 			{ ArgGenerateDocs, ValidateDocumentOption },
 			{ ArgGenerateReport, ValidateReportOption },
 			{ ArgRunAsync, ValidateAsync },
-			{ ArgUseUseLegacyParser, ValidateUseUseLegacyParser },
+			{ ArgUseLegacyParser, ValidateUseLegacyParser },
 		};
 	}
 
@@ -80,7 +80,7 @@ public partial class RunProjectBuilder : BuilderBase
 		count++;
 	}
 
-	private void ValidateProjectOption(LiteralToken arg, Token next, ref int count)
+	private void ValidateProjectLogOption(LiteralToken arg, Token next, ref int count)
 	{
 		if (next is not IdentifierToken { Value: var value })
 		{
@@ -111,7 +111,7 @@ public partial class RunProjectBuilder : BuilderBase
 		optionsHolder.RunAsync = true;
 	}
 
-	private void ValidateUseUseLegacyParser(LiteralToken arg, Token next, ref int count)
+	private void ValidateUseLegacyParser(LiteralToken arg, Token next, ref int count)
 	{
 		optionsHolder.UseLegacyParser = true;
 	}

@@ -107,8 +107,7 @@ public partial class CommandLineParser
             select characters;
         // XOr keeps the quoted branch's failure once it has consumed the opening quote, so an
         // unclosed quote is reported rather than read as bare text.
-        var escapedString = Sprache.Parse.XOr(escaped, unescaped);
-        return escapedString;
+        return Sprache.Parse.XOr(escaped, unescaped);
     }
 
     internal static Parser<ValueToken> CreateEscapedValueParser()

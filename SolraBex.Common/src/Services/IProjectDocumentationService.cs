@@ -7,5 +7,5 @@ public interface IProjectDocumentationService
     /// <summary>
     /// Takes the project file name together with the data connectors the project uses.
     /// </summary>
-    void GenerateDocumentation(string projecFileName, DataConnectorCollection dataConnectors);
+    void GenerateDocumentation(string projectFileName, DataConnectorCollection dataConnectors);
 }

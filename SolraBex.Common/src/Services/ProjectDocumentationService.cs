@@ -25,12 +25,12 @@ namespace SolraBex.Common.Services
             this.dataTypesMapProvider = dataTypesMapProvider;
         }
 
-        public void GenerateDocumentation(string projecFileName, DataConnectorCollection dataConnectors)
+        public void GenerateDocumentation(string projectFileName, DataConnectorCollection dataConnectors)
         {
             try
             {
                 var project = new Project();
-                project.ReadFile(projecFileName);
+                project.ReadFile(projectFileName);
                 // The data types map must be set before parameters are evaluated and modules run.
                 project.DataTypesMap = dataTypesMapProvider.DataTypesMap;
 

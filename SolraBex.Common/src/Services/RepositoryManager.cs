@@ -62,8 +62,7 @@ namespace SolraBex.Common.Services
                 var serverPassword = configuration.UseServerLink
                     ? null
                     : credentialVault.LoadUserPassword(repositoryProvider.Identity);
-                var dataConnectors = repositoryProvider.GetDataConnectorCollectionDirect(serverPassword, System.Threading.CancellationToken.None);
-                return dataConnectors;
+                return repositoryProvider.GetDataConnectorCollectionDirect(serverPassword, System.Threading.CancellationToken.None);
             }
             catch (Exception exc)
             {
@@ -86,8 +85,7 @@ namespace SolraBex.Common.Services
                     {
                         // Connections are opened lazily, each time one is needed, through
                         // ConstructServerConnection.
-                        var shim = new RemoteSharedMemoryService(new ServerSpaceConnectionFactory(ConstructServerConnection));
-                        return shim;
+                        return new RemoteSharedMemoryService(new ServerSpaceConnectionFactory(ConstructServerConnection));
                     }
 
                 case FileRepositoryProvider provider:
@@ -100,8 +98,7 @@ namespace SolraBex.Common.Services
 
         private async Task<IServerConnection> ConstructServerConnection(System.Threading.CancellationToken token)
         {
-            var serverConnection = await this.serverLinkService.ConnectionProvider.GetOrOpenConnectionAsync(this.serverLinkService.GetSpaceId(), token);
-            return serverConnection;
+            return await this.serverLinkService.ConnectionProvider.GetOrOpenConnectionAsync(this.serverLinkService.GetSpaceId(), token);
         }
 
         private void ConstructRepositoryProvider()

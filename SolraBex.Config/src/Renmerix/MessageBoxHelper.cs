@@ -181,8 +181,7 @@ internal static class MessageBoxHelper
 			owner = Window.GetWindow(ownerObject);
 		}
 		// The Window overload sets and clears the flag and raises the shown and closed events.
-		var result = YesNoCancelMessageBox(message, owner);
-		return result;
+		return YesNoCancelMessageBox(message, owner);
 	}
 
 	/// <summary>

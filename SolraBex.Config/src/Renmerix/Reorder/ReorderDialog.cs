@@ -40,12 +40,12 @@ internal class ReorderDialog<T> : Dialog where T : class
 		var layout = ControlFactories.CreateDockPanel();
 		Content = layout;
 
-		var btnOk = ControlFactories.CreateButton("Close", 75, 24, new Thickness(10));
+		var btnClose = ControlFactories.CreateButton("Close", 75, 24, new Thickness(10));
 		// IsCancel lets Escape close the dialog. No DialogResult is used; the caller reads
 		// HasChanges instead.
-		btnOk.IsCancel = true;
-		DockPanel.SetDock(btnOk, Dock.Bottom);
-		layout.Children.Add(btnOk);
+		btnClose.IsCancel = true;
+		DockPanel.SetDock(btnClose, Dock.Bottom);
+		layout.Children.Add(btnClose);
 
 		_ctlItems = new ReorderItemsControl<T>();
 		// Errors from list operations are routed to the dialog's HandleException together with the

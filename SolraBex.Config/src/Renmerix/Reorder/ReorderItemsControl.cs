@@ -146,7 +146,7 @@ namespace Renmerix.Reorder
                 ctlItem.IsSelected = displayItem.Equals(_selectedItem);
                 _stackPanel.Children.Add(ctlItem);
             }
-            SetVisibilityOrReorderZones();
+            SetVisibilityOfReorderZones();
         }
         
         #endregion public methods
@@ -262,7 +262,7 @@ namespace Renmerix.Reorder
         }
 
         // force visibility of move up/down buttons or reorder zones
-        private void SetVisibilityOrReorderZones()
+        private void SetVisibilityOfReorderZones()
         {
             var itemCtls = _stackPanel.Children.OfType<ReorderItemControl>();
             foreach (ReorderItemControl ctlItem in itemCtls)

@@ -158,7 +158,7 @@ namespace Renmerix.Controls
                 }
                 else
                 {
-                    ItemContainerStyle.Setters.Add(new Setter(FrameworkElement.ContextMenuProperty, (string)null));
+                    ItemContainerStyle.Setters.Add(new Setter(FrameworkElement.ContextMenuProperty, null));
                 }
             }
         }
@@ -226,13 +226,13 @@ namespace Renmerix.Controls
             // only a text block is shown and the tool tip path is not used.
             if(_hasCheckBoxes)
             {
-                FrameworkElementFactory fefPanelStack = (FrameworkElementFactory)CreateStackPanelFactory();
+                FrameworkElementFactory fefPanelStack = CreateStackPanelFactory();
                 fefPanelStack.AppendChild(CreateCheckBoxFactory(_checkPath));
                 fefPanelStack.AppendChild(CreateTextBlockFactory(_bindingPath, _toolTipPath));
                 return fefPanelStack;
             }
 
-            return (FrameworkElementFactory)CreateTextBlockFactory(_bindingPath);
+            return CreateTextBlockFactory(_bindingPath);
         }
 
         protected FrameworkElementFactory CreateStackPanelFactory()

@@ -11,8 +11,8 @@ namespace Renmerix.Controls
     {
         public WarningLabel()
         {
-            this.Border.Background = (Brush)this.FindResource((object)"InfoBackgroundBrush");
-            this.Border.BorderBrush = (Brush)this.FindResource((object)"InfoBorderBrush");
+            this.Border.Background = (Brush)this.FindResource("InfoBackgroundBrush");
+            this.Border.BorderBrush = (Brush)this.FindResource("InfoBorderBrush");
             this.Border.BorderThickness = new Thickness(1.0);
             this.Border.Padding = new Thickness(5.0);
             this.Image = Renmerix.Util.ResourceHelper.GetImageSource("StatusBar/RunWarning");

@@ -1212,7 +1212,7 @@ namespace Renmerix.Controls.DataGrid
 
                 if (e.LeftButton == MouseButtonState.Pressed)
                 {
-                    double? distance = (double)MinimumColumnDragDistance;
+                    double? distance = MinimumColumnDragDistance;
                     // A drag starts only after the pointer has moved MinimumColumnDragDistance
                     // pixels from the press point, so ordinary clicks with a small jitter do not
                     // start one.

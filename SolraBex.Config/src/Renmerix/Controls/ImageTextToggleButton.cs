@@ -104,7 +104,7 @@ namespace Renmerix.Controls
             // Disabled state dims the image to 30% and swaps the text brush; the checked and
             // unchecked foreground brushes are overwritten until they are set again or the state
             // changes.
-            _image.Opacity = IsEnabled ? 1.0 : 0.3;
+            _image.Opacity = IsEnabled ? 1.0 : ButtonEx.DisabledButtonOpacity;
             _textBlock.Foreground = (Brush)FindResource(IsEnabled ? "ControlTextBrush" : "DisabledTextBrush");
         }
 

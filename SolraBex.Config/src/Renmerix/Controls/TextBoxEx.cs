@@ -236,7 +236,7 @@ internal class TextBoxEx : TextBox
         if (_buttonBorder != null && _img != null)
         {
             _buttonBorder.IsEnabled = isEnabled;
-            _img.Opacity = isEnabled ? 1.0 : 0.3;
+            _img.Opacity = isEnabled ? 1.0 : ButtonEx.DisabledButtonOpacity;
         }
     }
 

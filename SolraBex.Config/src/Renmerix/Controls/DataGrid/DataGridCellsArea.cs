@@ -2273,7 +2273,7 @@ namespace Renmerix.Controls.DataGrid
         {
             // The starting width is the bold header text plus room for a sort arrow (24 pixels, or
             // ColumnMenuMargin without one), plus 6.
-            double maximumColumnWidth = WpfUtil.FormatText(_columns[col].Name.AbbreviateMultilineTextWithEllipsis(), Typeface, FontSize, true, _cellTextBrush).Width + ((int)_columns[col].SortIndicatorType == 0 ? ColumnMenuMargin : 24) + 6;
+            double maximumColumnWidth = WpfUtil.FormatText(_columns[col].Name.AbbreviateMultilineTextWithEllipsis(), Typeface, FontSize, true, _cellTextBrush).Width + (_columns[col].SortIndicatorType == DataGridSortIndicatorType.None ? ColumnMenuMargin : 24) + 6;
             // Only rows from the first visible row onwards are measured, at most as many as fit on
             // the virtual screen, so fitting stays cheap for large data.
             int maxHeightOnScreen = (int)(SystemParameters.VirtualScreenHeight / RowHeight);
@@ -2337,7 +2337,7 @@ namespace Renmerix.Controls.DataGrid
                     {
                         // For headers, the space taken by a sort arrow or the hovered menu image
                         // is subtracted before comparing widths.
-                        int columnMenuOffset = (int)_columns[_toolTipColumn].SortIndicatorType == 0 && column != _hoveredMenuColumn ? ColumnMenuMargin : 16;
+                        int columnMenuOffset = _columns[_toolTipColumn].SortIndicatorType == DataGridSortIndicatorType.None && column != _hoveredMenuColumn ? ColumnMenuMargin : 16;
                         int maxColumnWidth = _columns[_toolTipColumn].DisplayWidth - columnMenuOffset;
                         double columnTextWidth = WpfUtil.FormatText(_columns[_toolTipColumn].Name, Typeface, FontSize, true, _cellTextBrush).Width;
                         if (columnTextWidth > maxColumnWidth)

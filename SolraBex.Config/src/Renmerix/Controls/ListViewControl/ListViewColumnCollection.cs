@@ -7,7 +7,7 @@ namespace Renmerix.Controls.ListViewControl
         /// <summary>
         /// The default of 80 matches ListViewColumn.DefaultWidth.
         /// </summary>
-        public void Add(string name, string propertyName, int width = 80)
+        public void Add(string name, string propertyName, int width = ListViewColumn.DefaultWidth)
         {
             base.Add(new ListViewColumn(name, propertyName, width));
         }

@@ -13,8 +13,7 @@ namespace Renmerix.Controls
     {
         public CheckBoxEx()
         {
-            var style = (Style)FindResource("RenmerixCheckBoxStyle");
-            Style = style;
+            Style = (Style)FindResource("RenmerixCheckBoxStyle");
 
             HorizontalAlignment = HorizontalAlignment.Left;
             VerticalAlignment = VerticalAlignment.Center;

@@ -33,8 +33,7 @@ namespace Renmerix.Controls
 
         public FilterBox()
         {
-            var style = (Style)this.FindResource("RenmerixFilterBoxStyle");
-            this.Style = style;
+            this.Style = (Style)this.FindResource("RenmerixFilterBoxStyle");
 
             // Applied now so the template parts exist before any property setter looks them up.
             this.ApplyTemplate();

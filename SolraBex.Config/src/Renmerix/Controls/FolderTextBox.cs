@@ -20,8 +20,7 @@ namespace Renmerix.Controls
 
         public FolderTextBox()
         {
-            var template = (ControlTemplate)this.FindResource("RenmerixFileTextBox");
-            this.Template = template;
+            this.Template = (ControlTemplate)this.FindResource("RenmerixFileTextBox");
         }
 
         public override void OnApplyTemplate()
@@ -125,9 +124,7 @@ namespace Renmerix.Controls
             {
                 // Only surrounding whitespace is trimmed; the path is not made absolute, so a
                 // trailing slash is kept.
-                var path = this.Text.Trim(); // Path.GetFullPath() removes the trailing slash
-
-                return path;
+                return this.Text.Trim(); // Path.GetFullPath() removes the trailing slash
             }
             set
             {

@@ -74,8 +74,7 @@ namespace Renmerix.Controls
         private DataTemplate InitializeItemTemplate()
         {
             DataTemplate dataTemplate = new DataTemplate();
-            FrameworkElementFactory fefFactory = CreateItemFactory();
-            dataTemplate.VisualTree = fefFactory;
+            dataTemplate.VisualTree = CreateItemFactory();
             ItemTemplate = dataTemplate;
 
             return dataTemplate;

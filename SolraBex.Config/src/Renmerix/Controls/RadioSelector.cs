@@ -61,8 +61,7 @@ namespace Renmerix.Controls
 
         public void AddSeparator()
         {
-            Separator separator = new Separator { Margin = new Thickness(5) };
-            _panel.Children.Add(separator);
+            _panel.Children.Add(new Separator { Margin = new Thickness(5) });
         }
 
         public void Clear()

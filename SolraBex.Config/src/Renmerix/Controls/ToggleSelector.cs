@@ -201,8 +201,7 @@ internal class ToggleSelector : UserControl
     {
         // ToggleButtons builds a new list each call; IndexOf matches by reference against the
         // panel order.
-        var index = ToggleButtons.IndexOf((ToggleButton)sender);
-        SelectedIndex = index;
+        SelectedIndex = ToggleButtons.IndexOf((ToggleButton)sender);
     }
 
     private void toggleButton_Click(object sender, RoutedEventArgs e)
@@ -418,8 +417,7 @@ internal class ToggleSelector : UserControl
             _selectedIndex = -1;
             if (!string.IsNullOrEmpty(value))
             {
-                var parsed = value.Split(';');
-                foreach (var t in parsed)
+                foreach (var t in value.Split(';'))
                 {
                     AddToggleButton(t);
                 }

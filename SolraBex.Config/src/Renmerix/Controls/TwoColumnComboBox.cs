@@ -264,8 +264,7 @@ namespace Renmerix.Controls
 
       FilterValues();
 
-      bool visible = !IsEmpty;
-      new[] { _tbSearch, _ctlSearch, _tbFilter, _cboFilter }.SetVisibility(visible);
+      new[] { _tbSearch, _ctlSearch, _tbFilter, _cboFilter }.SetVisibility(!IsEmpty);
 
       if (_popup.IsOpen)
       {
@@ -945,16 +944,14 @@ namespace Renmerix.Controls
 
     protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
     {
-      var handler = SelectionChanged;
-      handler?.Invoke(this, e);
+      SelectionChanged?.Invoke(this, e);
     }
 
     public event StringEventHandler CommandButtonClick;
 
     protected virtual void OnCommandButtonClick(StringEventArgs e)
     {
-      var handler = CommandButtonClick;
-      handler?.Invoke(this, e);
+      CommandButtonClick?.Invoke(this, e);
     }
 
     protected virtual void OnCommandButtonClick(string command) => OnCommandButtonClick(new StringEventArgs(command));

@@ -87,14 +87,12 @@ namespace Renmerix.Controls.CheckSelectors
         {
             // The events report the Tag text, so two items with the same text cannot be told
             // apart.
-            var text = ((CheckBoxEx)sender).Tag as string;
-            OnItemSelected(text);
+            OnItemSelected(((CheckBoxEx)sender).Tag as string);
         }
 
         private void checkBox_Unchecked(object sender, RoutedEventArgs e)
         {
-            var text = ((CheckBoxEx)sender).Tag as string;
-            OnItemUnselected(text);
+            OnItemUnselected(((CheckBoxEx)sender).Tag as string);
         }
 
         /// <summary>

@@ -134,8 +134,7 @@ namespace Renmerix.Controls.CheckSelectors
                 if (GetItemTextCallback != null)
                 {
                     val = GetItemTextCallback(wantedIndex);
-                    var valShown = val.AbbreviateMultilineTextWithEllipsis();
-                    tgl.Content = valShown;
+                    tgl.Content = val.AbbreviateMultilineTextWithEllipsis();
                 } 
 
                 if (GetItemToolTipCallback != null)
@@ -181,8 +180,7 @@ namespace Renmerix.Controls.CheckSelectors
                 if (HasImages && GetItemImageCallback != null)
                 {
                     var btn = Children.OfType<Image>().Single(obj => Grid.GetRow(obj) == i);
-                    var image = GetItemImageCallback(wantedIndex);
-                    btn.Source = image;
+                    btn.Source = GetItemImageCallback(wantedIndex);
 
                     if (GetItemImageToolTipCallback != null)
                     {

@@ -605,8 +605,7 @@ namespace Renmerix.Controls.DataGrid
             }
             // Multiline text is reduced to an abbreviated single line, because each cell is one
             // text line high.
-            string formattedStr = text.AbbreviateMultilineTextWithEllipsis();
-            return WpfUtil.FormatText(formattedStr, Typeface, FontSize, isFontBold, isUnderlined: false, w, h, alignment, textBrush);
+            return WpfUtil.FormatText(text.AbbreviateMultilineTextWithEllipsis(), Typeface, FontSize, isFontBold, isUnderlined: false, w, h, alignment, textBrush);
         }
         /// <summary>
         /// Width and height are reduced by 1 so that fills leave the right and bottom grid lines
@@ -1797,16 +1796,14 @@ namespace Renmerix.Controls.DataGrid
         }
         public void ScrollToColumn(int col)
         {
-            double colX = GetColumnLocationByIndex(col);
-            SetHorizontalOffset(colX);
+            SetHorizontalOffset(GetColumnLocationByIndex(col));
         }
         /// <summary>
         /// The offset is snapped up to a whole row by SetScrollOffset.
         /// </summary>
         public void ScrollToRow(int row)
         {
-            double rowY = row * RowHeight;
-            SetVerticalOffset(rowY);
+            SetVerticalOffset(row * RowHeight);
         }
         /// <summary>
         /// Row selection only counts while no column is active, mirroring the column rule.
@@ -1993,8 +1990,7 @@ namespace Renmerix.Controls.DataGrid
             const int CheckBoxHeight = 13;
             double xStart = _rowHeaderWidth + CheckBoxOffset;
             double yStart = HeaderHeight + RowHeight * row + (RowHeight - CheckBoxHeight) / 2;
-            bool isOnCheckBox = (x + HorizontalOffset).IsBetween(xStart, xStart + CheckBoxWidth, true) && (y + VerticalOffset).IsBetween(yStart, yStart + CheckBoxHeight, true);
-            return isOnCheckBox;
+            return (x + HorizontalOffset).IsBetween(xStart, xStart + CheckBoxWidth, true) && (y + VerticalOffset).IsBetween(yStart, yStart + CheckBoxHeight, true);
         }
 
         /// <summary>
@@ -2123,8 +2119,7 @@ namespace Renmerix.Controls.DataGrid
                 e.Handled = true;
                 return;
             }
-            string text = e.Text;
-            this.StartCellEditing(text);
+            this.StartCellEditing(e.Text);
             e.Handled = true;
         }
 

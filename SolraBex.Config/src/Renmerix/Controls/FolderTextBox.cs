@@ -89,9 +89,9 @@ namespace Renmerix.Controls
                     this.OnFolderPathChanged(EventArgs.Empty);
                 }
             }
-            catch (Exception exc2)
+            catch (Exception ex)
             {
-                MessageBoxHelper.ErrorMessageBox("An error has occurred:\r\n" + exc2.Message, this);
+                MessageBoxHelper.ErrorMessageBox("An error has occurred:\r\n" + ex.Message, this);
             }
         }
 

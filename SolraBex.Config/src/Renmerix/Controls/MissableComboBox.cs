@@ -42,7 +42,7 @@ namespace Renmerix.Controls
 
         public void Initialize(IEnumerable<string> values, string selectedValue = null, bool ignoreCase = false)
         {
-            List<MissableItem> values2 = new List<MissableItem>();
+            List<MissableItem> items = new List<MissableItem>();
             if(values != null)
             {
                 foreach(string value in values)
@@ -58,7 +58,7 @@ namespace Renmerix.Controls
                             item.DisplayValue = EmptyDisplayValue;
                         }
 
-                        values2.Add(item);
+                        items.Add(item);
                     }
                 }
             }
@@ -69,35 +69,35 @@ namespace Renmerix.Controls
             // always means nothing selected.
             if((AllowEmptyValues && selectedValue != null) || !string.IsNullOrEmpty(selectedValue))
             {
-                Initialize(values2, new MissableItem(selectedValue), comparer, 0);
+                Initialize(items, new MissableItem(selectedValue), comparer, 0);
             }
             else
             {
-                Initialize(values2, null, comparer, 0);
+                Initialize(items, null, comparer, 0);
             }
         }
 
         public void Initialize(IEnumerable values, object selectedValue = null, IEqualityComparer comparer = null)
         {
-            List<MissableItem> values2 = new List<MissableItem>();
+            List<MissableItem> items = new List<MissableItem>();
             if(values != null)
             {
                 foreach(object value in values)
                 {
                     if(value != null)
                     {
-                        values2.Add(new MissableItem(value));
+                        items.Add(new MissableItem(value));
                     }
                 }
             }
 
             if(selectedValue != null)
             {
-                Initialize(values2, new MissableItem(selectedValue), new MissableItemComparer(comparer), 0);
+                Initialize(items, new MissableItem(selectedValue), new MissableItemComparer(comparer), 0);
             }
             else
             {
-                Initialize(values2, null, new MissableItemComparer(comparer), 0);
+                Initialize(items, null, new MissableItemComparer(comparer), 0);
             }
         }
 

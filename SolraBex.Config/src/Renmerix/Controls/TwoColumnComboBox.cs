@@ -316,13 +316,13 @@ namespace Renmerix.Controls
     protected virtual ImageSource[] GetImageCallback(int itemIndex)
     {
       ImageSource imgPin = null;
-      ImageSource imgNice = null;
+      ImageSource imgWarning = null;
 
       T item = (T)_lvwItems.ItemsSource[itemIndex];
       // This is a reference comparison. Only the exact object added by Initialize gets the
       // warning, not an equal copy.
       if (item == MissingItem)
-        imgNice = ResourceHelper.GetImageSource("Warning");
+        imgWarning = ResourceHelper.GetImageSource("Warning");
 
       if (_isPinnable)
       {
@@ -335,10 +335,10 @@ namespace Renmerix.Controls
 
         // Order matters: with pinning the warning is at index 1, otherwise at index 0.
         // GetImageToolTipCallback and SetToggleButtonImage index by that position.
-        return new[] { imgPin, imgNice };
+        return new[] { imgPin, imgWarning };
       }
 
-      return new[] { imgNice };
+      return new[] { imgWarning };
     }
 
     protected virtual string GetImageToolTipCallback(int itemIndex, int imageIndex)
@@ -530,9 +530,9 @@ namespace Renmerix.Controls
         {
           // The event is raised only when the active item really changes, and _prevSelectedItem is
           // updated before raising it so handlers see the new state.
-          SelectionChangedEventArgs ee = new SelectionChangedEventArgs(Selector.SelectionChangedEvent, new ArrayList { _prevSelectedItem }, new ArrayList { _lvwItems.ActiveItem });
+          SelectionChangedEventArgs e = new SelectionChangedEventArgs(Selector.SelectionChangedEvent, new ArrayList { _prevSelectedItem }, new ArrayList { _lvwItems.ActiveItem });
           _prevSelectedItem = _lvwItems.ActiveItem as T;
-          OnSelectionChanged(ee);
+          OnSelectionChanged(e);
         }
       }
     }

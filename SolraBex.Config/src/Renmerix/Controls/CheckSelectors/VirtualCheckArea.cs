@@ -179,12 +179,12 @@ namespace Renmerix.Controls.CheckSelectors
 
                 if (HasImages && GetItemImageCallback != null)
                 {
-                    var btn = Children.OfType<Image>().Single(obj => Grid.GetRow(obj) == i);
-                    btn.Source = GetItemImageCallback(wantedIndex);
+                    var img = Children.OfType<Image>().Single(obj => Grid.GetRow(obj) == i);
+                    img.Source = GetItemImageCallback(wantedIndex);
 
                     if (GetItemImageToolTipCallback != null)
                     {
-                        btn.ToolTip = GetItemImageToolTipCallback(wantedIndex);
+                        img.ToolTip = GetItemImageToolTipCallback(wantedIndex);
                     }
                 }
 

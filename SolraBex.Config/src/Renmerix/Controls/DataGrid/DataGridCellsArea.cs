@@ -2603,7 +2603,7 @@ namespace Renmerix.Controls.DataGrid
             string text = new string('.', 1000);
             // Binary search over prefix lengths 1..1000 of the probe string, comparing each
             // prefix's rendered width with the 1000-pixel target.
-            int index = HelperUtil.BinarySearch(0, text.Length, 1000, (int idxValue1, int value2) => WpfUtil.FormatText(text.Substring(0, idxValue1 + 1), fontName, fontSize, false, brush).Width.CompareTo(value2));
+            int index = HelperUtil.BinarySearch(0, text.Length, 1000, (int prefixIndex, int targetWidth) => WpfUtil.FormatText(text.Substring(0, prefixIndex + 1), fontName, fontSize, false, brush).Width.CompareTo(targetWidth));
             // A negative result is taken as the bitwise complement of the insertion point, which
             // is already a count. A non-negative result is a zero-based index, so 1 is added to
             // turn it into a count. Example: an exact match at index 249 gives 250 characters.

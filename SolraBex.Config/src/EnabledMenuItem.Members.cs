@@ -6,7 +6,7 @@ internal sealed partial class EnabledMenuItem
     /// <summary>
     /// Dims the item's icon while the item is disabled.
     /// </summary>
-    private void asu(object sender, DependencyPropertyChangedEventArgs e)
+    private void OnIsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
         if (Icon is UIElement icon)
         {

@@ -13,6 +13,6 @@ internal sealed partial class EnabledMenuItem : MenuItem
     {
         // Subscribed once in the constructor, so the handler runs on every enabled-state change
         // for the lifetime of the item.
-        IsEnabledChanged += asu;
+        IsEnabledChanged += OnIsEnabledChanged;
     }
 }

@@ -14,7 +14,7 @@ internal sealed partial class GridColumnDefinition
     public GridColumnDefinition()
     {
         // Every instance created through this overload starts with a width of 80.
-        ayh(80);
+        SetWidth(80);
     }
 
     /// <summary>
@@ -25,8 +25,8 @@ internal sealed partial class GridColumnDefinition
         Name = name;
 
         // With this overload the binding string also serves as the binding path.
-        ayh(binding);
-        ayi(binding);
+        SetBinding(binding);
+        SetBindingPath(binding);
     }
 
     /// <summary>
@@ -37,9 +37,9 @@ internal sealed partial class GridColumnDefinition
         // This overload does not chain to the parameterless constructor, so the width of 80 is not
         // applied first.
         Name = name;
-        ayh(binding);
-        ayi(binding);
-        ayh(width);
+        SetBinding(binding);
+        SetBindingPath(binding);
+        SetWidth(width);
     }
 
     /// <summary>
@@ -48,10 +48,10 @@ internal sealed partial class GridColumnDefinition
     public GridColumnDefinition(string name, string binding, double width, TextAlignment align)
     {
         Name = name;
-        ayh(binding);
-        ayi(binding);
-        ayh(width);
-        ayh(align);
+        SetBinding(binding);
+        SetBindingPath(binding);
+        SetWidth(width);
+        SetAlignment(align);
     }
 
     /// <summary>
@@ -60,11 +60,11 @@ internal sealed partial class GridColumnDefinition
     public GridColumnDefinition(string name, string binding, string bindingPath, double width, TextAlignment align)
     {
         Name = name;
-        ayh(binding);
+        SetBinding(binding);
         // Only this overload lets the binding path differ from the binding string.
-        ayi(bindingPath);
-        ayh(width);
-        ayh(align);
+        SetBindingPath(bindingPath);
+        SetWidth(width);
+        SetAlignment(align);
     }
 
     /// <summary>

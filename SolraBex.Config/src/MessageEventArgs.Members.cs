@@ -1,11 +1,11 @@
 public sealed partial class MessageEventArgs
 {
-    private void axf(string message) => _message = message;
+    private void SetMessage(string message) => _message = message;
 }
 
 public sealed partial class TextEventArgs
 {
-    private void auy(string message) => _message = message;
+    private void SetMessage(string message) => _message = message;
 }
 
 public sealed partial class MessageEventArgs2

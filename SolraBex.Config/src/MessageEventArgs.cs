@@ -19,7 +19,7 @@ public sealed partial class MessageEventArgs : EventArgs
     public MessageEventArgs(string message)
     {
         // The message is applied through a helper rather than assigned to the field directly.
-        axf(message);
+        SetMessage(message);
     }
 
     private bool _handled = false;

@@ -19,7 +19,7 @@ public sealed partial class TextEventArgs : EventArgs
     public TextEventArgs(string message)
     {
         // The message is applied through a helper rather than assigned to the field directly.
-        auy(message);
+        SetMessage(message);
     }
 
     private bool _handled = false;

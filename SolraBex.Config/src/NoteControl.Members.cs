@@ -7,7 +7,7 @@ internal sealed partial class NoteControl
     /// Shows a new note: the text block shows it (clipped at its maximum height) and the tooltip
     /// holds the whole text.
     /// </summary>
-    private static void axc(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    private static void OnNoteChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         var control = (NoteControl)d;
         control._text = (string?)e.NewValue ?? string.Empty;
@@ -19,7 +19,7 @@ internal sealed partial class NoteControl
     /// <summary>
     /// Follows the note's link, if it has one, in the default browser.
     /// </summary>
-    private void axc(object sender, RoutedEventArgs e)
+    private void OnLinkClick(object sender, RoutedEventArgs e)
     {
         if (_link == null || string.IsNullOrEmpty(_link.Url)) return;
 

@@ -28,30 +28,30 @@ internal sealed partial class NoteControl : UserControl
 
         // Two columns, a 6-unit strip and a star-sized content column, and two auto-sized rows,
         // one for the note and one for the link.
-        Grid levels = new();
-        WpfUtil.AddGridColumns(levels, new GridLength(6), new GridLength(1, GridUnitType.Star));
-        WpfUtil.AddGridRows(levels, GridLength.Auto, GridLength.Auto);
+        Grid grid = new();
+        WpfUtil.AddGridColumns(grid, new GridLength(6), new GridLength(1, GridUnitType.Star));
+        WpfUtil.AddGridRows(grid, GridLength.Auto, GridLength.Auto);
 
-        Rectangle top = new()
+        Rectangle strip = new()
         {
             Fill = (Brush)Application.Current.FindResource(ResourceLookup.rd(-1159784814)),
         };
         // The colored strip spans both rows, down the whole left edge.
-        WpfUtil.AddToGrid(top, levels, 0, 0, 1, 2);
+        WpfUtil.AddToGrid(strip, grid, 0, 0, 1, 2);
 
-        _noteText = ControlFactories.CreateTextBlock((string?)null, new Thickness(10, 5, 5, 5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false);
+        _noteText = ControlFactories.CreateTextBlock(null, new Thickness(10, 5, 5, 5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false);
         // The note text is capped at 60 units in height, so long notes are clipped instead of
         // growing the control.
         _noteText.MaxHeight = 60;
-        WpfUtil.AddToGrid(_noteText, levels, 1, 0, 1, 1);
+        WpfUtil.AddToGrid(_noteText, grid, 1, 0, 1, 1);
 
-        _linkButton = ControlFactories.CreateHyperlinkLabel(string.Empty, new Thickness(10, 5, 5, 5), axc, null, VerticalAlignment.Center);
+        _linkButton = ControlFactories.CreateHyperlinkLabel(string.Empty, new Thickness(10, 5, 5, 5), OnLinkClick, null, VerticalAlignment.Center);
         // The link button starts hidden, and the layout reserves its row only once it is shown.
         WpfUtil.SetVisibility(false, _linkButton);
-        WpfUtil.AddToGrid(_linkButton, levels, 1, 1, 1, 1);
+        WpfUtil.AddToGrid(_linkButton, grid, 1, 1, 1, 1);
 
-        Border levelsWrapper = ControlFactories.CreateBorder(
-            levels,
+        Content = ControlFactories.CreateBorder(
+            grid,
             ResourceLookup.rd(-1159784587),
             ResourceLookup.rd(-1159784137),
             new Thickness(0),
@@ -59,22 +59,18 @@ internal sealed partial class NoteControl : UserControl
             null,
             null);
 
-        Content = levelsWrapper;
-
         #endregion
 
         #region Create Tooltip
 
-        _toolTipText = ControlFactories.CreateTextBlock((string?)null, null, HorizontalAlignment.Stretch, VerticalAlignment.Center, true, false, false);
+        _toolTipText = ControlFactories.CreateTextBlock(null, null, HorizontalAlignment.Stretch, VerticalAlignment.Center, true, false, false);
 
         // The tooltip is created here but not attached; its text wraps at a width of 600.
-        ToolTip mintipControl = new()
+        _toolTip = new()
         {
             MaxWidth = 600,
             Content = _toolTipText,
         };
-
-        _toolTip = mintipControl;
 
         #endregion
     }
@@ -84,7 +80,7 @@ internal sealed partial class NoteControl : UserControl
     /// </summary>
     public readonly static DependencyProperty NoteProperty =
         DependencyProperty.Register(ResourceLookup.rd(-1159784625), typeof(string), typeof(NoteControl),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(axc)));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(OnNoteChanged)));
 
     /// <summary>
     /// Gets/sets the line of text to apply to this control.

@@ -31,10 +31,10 @@ namespace Views
             // only password changes are forwarded. The handler is removed first, so loading again
             // does not add a second one.
             PropertyChangedEventManager.RemoveHandler(
-                (System.ComponentModel.INotifyPropertyChanged)ViewModel(), ViewModelPropertyChanged,
+                ViewModel(), ViewModelPropertyChanged,
                 nameof(RepositoryManagerVm.ServerSpacePassword));
             PropertyChangedEventManager.AddHandler(
-                (System.ComponentModel.INotifyPropertyChanged)ViewModel(), ViewModelPropertyChanged,
+                ViewModel(), ViewModelPropertyChanged,
                 nameof(RepositoryManagerVm.ServerSpacePassword));
 
             // Initial DataContext may already carry a value.

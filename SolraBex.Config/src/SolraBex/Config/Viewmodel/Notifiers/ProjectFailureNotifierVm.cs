@@ -26,11 +26,10 @@ namespace SolraBex.Config.Viewmodel.Notifiers
         {
             var errors = new ErrorCollection();
             errors.Add("Project says: \"Some error!\"");
-            var digest = new NotificationDigest(
+            return new NotificationDigest(
                 errors,
                 @"C:\Projects\sample.renmerix",
                 @"C:\Projects\sample.renmerix /param:A=1");
-            return digest;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

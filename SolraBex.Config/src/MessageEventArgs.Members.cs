@@ -8,7 +8,7 @@ public sealed partial class TextEventArgs
     private void SetMessage(string message) => _message = message;
 }
 
-public sealed partial class MessageEventArgs2
+public sealed partial class PathSelectedEventArgs
 {
     private void SetSelectedPath(string selectedPath) => _selectedPath = selectedPath;
 }

@@ -1,7 +1,7 @@
 using System;
 
 
-public sealed partial class MessageEventArgs2
+public sealed partial class PathSelectedEventArgs
     : EventArgs
 {
     /// <summary>
@@ -11,16 +11,16 @@ public sealed partial class MessageEventArgs2
     private bool _ok = true;
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="MessageEventArgs2"/> class.
+    /// Initializes a new instance of the <see cref="PathSelectedEventArgs"/> class.
     /// </summary>
-    public MessageEventArgs2()
+    public PathSelectedEventArgs()
     {
     }
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="MessageEventArgs2"/> class.
+    /// Initializes a new instance of the <see cref="PathSelectedEventArgs"/> class.
     /// </summary>
-    public MessageEventArgs2(string selectedPath)
+    public PathSelectedEventArgs(string selectedPath)
     {
         // The path goes through its setter rather than straight into the field.
         SetSelectedPath(selectedPath);

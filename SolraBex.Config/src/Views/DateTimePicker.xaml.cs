@@ -24,18 +24,16 @@ namespace Views
 
         public void SetSelectedDateTime(System.DateTime? dateTime)
         {
-            var incoming = dateTime;
-
             // Skips the update when the value already matches, so writing back a value read from
             // this picker does not touch the selectors.
-            if (incoming == GetSelectedDateTime())
+            if (dateTime == GetSelectedDateTime())
                 return;
 
-            if (incoming.HasValue)
+            if (dateTime.HasValue)
             {
-                DatePicker.SelectedDate = incoming.Value.Date;
-                TimeSelector.SetHour(incoming.Value.Hour);
-                TimeSelector.SetMinute(incoming.Value.Minute);
+                DatePicker.SelectedDate = dateTime.Value.Date;
+                TimeSelector.SetHour(dateTime.Value.Hour);
+                TimeSelector.SetMinute(dateTime.Value.Minute);
             }
             else
             {

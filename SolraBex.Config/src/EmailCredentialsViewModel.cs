@@ -38,8 +38,8 @@ public sealed partial class EmailCredentialsViewModel : INotifyPropertyChanged
             _credentials.Account = value;
             // The helper runs before the change notice, so listeners are notified only after it
             // completes.
-            axz();
-            __naa2073743eb855d1a746acc3(ResourceLookup.rd(-1159774983));
+            Persist();
+            OnPropertyChanged(ResourceLookup.rd(-1159774983));
         }
     }
 
@@ -54,8 +54,8 @@ public sealed partial class EmailCredentialsViewModel : INotifyPropertyChanged
             }
 
             _credentials.Domain = value;
-            axz();
-            __naa2073743eb855d1a746acc3(ResourceLookup.rd(-1159775025));
+            Persist();
+            OnPropertyChanged(ResourceLookup.rd(-1159775025));
         }
     }
 
@@ -70,8 +70,8 @@ public sealed partial class EmailCredentialsViewModel : INotifyPropertyChanged
             }
 
             _credentials.Password = value;
-            axz();
-            __naa2073743eb855d1a746acc3(ResourceLookup.rd(-1159775953));
+            Persist();
+            OnPropertyChanged(ResourceLookup.rd(-1159775953));
         }
     }
 

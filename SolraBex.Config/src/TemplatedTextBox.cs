@@ -29,7 +29,7 @@ internal sealed partial class TemplatedTextBox : TextBox
         // Template parts are optional; a missing part is skipped without wiring.
         if (_clearButton is not null)
         {
-            _clearButton.MouseLeftButtonUp += axt;
+            _clearButton.MouseLeftButtonUp += OnClearButtonClicked;
             _clearButton.ToolTip = _clearToolTip;
         }
 
@@ -49,11 +49,11 @@ internal sealed partial class TemplatedTextBox : TextBox
         // not marked handled.
         if(e.Key == Key.F4)
         {
-            cmm();
+            ExecuteAction();
         }
         else if(e.Key == Key.Enter)
         {
-            __n2ed6b3efd625f088fa1b880d(EventArgs.Empty);
+            OnEnterPressed(EventArgs.Empty);
         }
 
         base.OnKeyDown(e);

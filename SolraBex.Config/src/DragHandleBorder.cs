@@ -99,12 +99,12 @@ internal sealed partial class DragHandleBorder : Border
     {
         if (e.LeftButton == MouseButtonState.Pressed && _dragStart is not null)
         {
-            if (ItemsHostHelper.adi(e.GetPosition(this), _dragStart.Value))
+            if (ItemsHostHelper.ExceedsDragThreshold(e.GetPosition(this), _dragStart.Value))
             {
                 // Clearing the start point before raising the drag ensures one gesture raises at
                 // most one drag.
                 _dragStart = null;
-                __n35ac9b195635c297b4373863(e);
+                OnDragStarted(e);
             }
         }
     }

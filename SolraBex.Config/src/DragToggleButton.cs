@@ -40,13 +40,13 @@ internal partial class DragToggleButton : ToggleButton
     {
         if (e.LeftButton == MouseButtonState.Pressed && _dragStart is not null)
         {
-            if (ItemsHostHelper.adi(e.GetPosition(this), _dragStart.Value))
+            if (ItemsHostHelper.ExceedsDragThreshold(e.GetPosition(this), _dragStart.Value))
             {
                 _dragStart = null;
                 // The button is checked before the drag is raised, so handlers see it already
                 // checked.
                 IsChecked = true;
-                __n38f4b1ff857576f91c97b193(e);
+                OnDragStarted(e);
             }
         }
 

@@ -51,11 +51,11 @@ internal sealed partial class DragHandleBorder : Border
         );
         Child = _grid;
 
-        _icon = ControlFactory.asi((ImageSource?)null, 16, 16, new Thickness(5, 5, 0, 5), HorizontalAlignment.Left, VerticalAlignment.Center, null);
+        _icon = ControlFactory.Create((ImageSource?)null, 16, 16, new Thickness(5, 5, 0, 5), HorizontalAlignment.Left, VerticalAlignment.Center, null);
         _icon.AllowDrop = true;
         WpfUtil.AddToGrid(_icon, _grid, 0, 0);
 
-        _text = ControlFactory.asi(string.Empty, new Thickness(5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false, null, null);
+        _text = ControlFactory.Create(string.Empty, new Thickness(5), HorizontalAlignment.Stretch, VerticalAlignment.Center, false, true, false, null, null);
         _text.AllowDrop = true;
         WpfUtil.AddToGrid(_text, _grid, 1, 0);
 

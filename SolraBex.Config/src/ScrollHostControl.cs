@@ -17,7 +17,7 @@ internal sealed partial class ScrollHostControl : UserControl
         IsTabStop = false;
         // The content is created at field initialization, so it exists before it is wrapped in the
         // scroll container here.
-        ScrollHost = ControlFactory.asi((object)ScrollContent, true, null, ScrollBarVisibility.Auto, ScrollBarVisibility.Auto, null);
+        ScrollHost = ControlFactory.Create((object)ScrollContent, true, null, ScrollBarVisibility.Auto, ScrollBarVisibility.Auto, null);
         // Linking the content to its owner subscribes it to the container's scroll changes.
         ScrollContent.ScrollOwner = ScrollHost;
 

@@ -41,8 +41,7 @@ internal sealed partial class DragHandleBorder : Border
         CornerRadius = new(2);
         BorderBrush = (Brush)FindResource(ResourceLookup.rd(-1159784137));
 
-        var g = new Grid { AllowDrop = true };
-        _grid = g;
+        _grid = new Grid { AllowDrop = true };
         WpfUtil.AddGridColumns(
             _grid,
             GridLength.Auto,
@@ -59,10 +58,9 @@ internal sealed partial class DragHandleBorder : Border
         _text.AllowDrop = true;
         WpfUtil.AddToGrid(_text, _grid, 1, 0);
 
-        var b = new ToolbarPanel();
-        b.afk(Orientation.Horizontal);
-        b.Margin = new Thickness(5);
-        _expander = b;
+        _expander = new ToolbarPanel();
+        _expander.SetOrientation(Orientation.Horizontal);
+        _expander.Margin = new Thickness(5);
         // Mouse presses and keyboard focus inside the panel are routed to the same handler as the
         // panel's own callbacks.
         _expander.PreviewMouseDown += atk;
@@ -73,7 +71,7 @@ internal sealed partial class DragHandleBorder : Border
         WpfUtil.AddToGrid(_expander, _grid, 2, 0);
 
         // Called with a null image so the icon starts empty until an image is supplied.
-        atk((ImageSource?)null);
+        SetIcon((ImageSource?)null);
     }
 
     protected override void OnMouseDown(MouseButtonEventArgs e)

@@ -18,10 +18,10 @@ internal sealed partial class TextParameterEditor2 : ParameterEditorBase
         {
             Height = 24,
         };
-        _textBox.TextChanged += awt;
+        _textBox.TextChanged += OnTextBoxTextChanged;
 
         // this is the center text box
-        ama(true, _textBox);
+        SetEditor(true, _textBox);
     }
 
     /// <summary>
@@ -43,7 +43,7 @@ internal sealed partial class TextParameterEditor2 : ParameterEditorBase
             }
 
             // The additional data is applied even when the parameter is null.
-            awt(value);
+            ApplyAdditionalData(value);
         }
     }
 
@@ -52,7 +52,7 @@ internal sealed partial class TextParameterEditor2 : ParameterEditorBase
     /// 
     /// Also called at the end of the property setter in this class.
     /// </summary>
-    public override void SetParameterForAdditionalData(ParameterBase parameter) => awt(parameter);
+    public override void SetParameterForAdditionalData(ParameterBase parameter) => ApplyAdditionalData(parameter);
 
     /// <summary>
     /// Gets or sets the text displayed in the text box.

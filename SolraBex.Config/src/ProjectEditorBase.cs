@@ -14,7 +14,7 @@ internal abstract partial class ProjectEditorBase : UserControl
     /// <summary>
     /// Each derived editor supplies its own image.
     /// </summary>
-    protected abstract ImageSource __n8cc7bcea671f170747d12684();
+    protected abstract ImageSource GetImage();
 
     /// <summary>
     /// The caption text of this control.
@@ -39,6 +39,6 @@ internal abstract partial class ProjectEditorBase : UserControl
     public ProjectEditorBase(RuntimeEvent actionEvent, ActionEditContext config, Project project, string actionID)
     {
         // All four arguments are forwarded to one initialization helper.
-        avh(actionEvent, config, project, actionID);
+        Initialize(actionEvent, config, project, actionID);
     }
 }

@@ -21,12 +21,12 @@ internal sealed partial class DashedLineAdorner : Adorner
         IsHitTestVisible = false;
 
         // The inversion flag is set before the offsets, and the width is applied last.
-        awr(inverted);
+        SetInverted(inverted);
 
         HorizontalOffset = horizontalOffset;
         VerticalOffset = verticalOffset;
 
-        awr(width);
+        SetWidth(width);
     }
 
     /// <summary>
@@ -52,14 +52,14 @@ internal sealed partial class DashedLineAdorner : Adorner
     protected override void OnRender(DrawingContext drawingContext)
     {
         // A null width means the adorned element's rendered width is used instead.
-        double width = cmi() ?? AdornedElement.RenderSize.Width, x0, y0, y1;
+        double width = GetWidth() ?? AdornedElement.RenderSize.Width, x0, y0, y1;
         // Inverted adorners draw one unit above the bottom edge, so the line stays inside the
         // element.
         y0 = y1 = AdornedElement.RenderSize.Height - 1;
 
         // Align inverted adorners at bottom of column instead of top
         x0 = HorizontalOffset;
-        y0 = (awr() ? y0 : 0) + VerticalOffset;
+        y0 = (GetInverted() ? y0 : 0) + VerticalOffset;
 
         Point p0 = new(x0, y0), p1 = new(x0 + width, y0);
 

@@ -13,9 +13,9 @@ using System.Windows.Input;
 /// </summary>
 public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelBase
 {
-    readonly AppSettingsStore _wpfLayer;
+    readonly AppSettingsStore _settingsStore;
     readonly FailureNotifierFactory _notifierFactory;
-    readonly DialogService _focusHelper;
+    readonly DialogService _dialogService;
     readonly ICommand _testCommand;
     readonly ICommand _insertTokenCommand;
     /// <summary>
@@ -30,15 +30,15 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
     string templateSelectedText;
     bool _testing;
 
-    public WebhookNotifierViewModel(AppSettingsStore wpfLayer, FailureNotifierFactory notifierFactory, DialogService focusHelper)
+    public WebhookNotifierViewModel(AppSettingsStore settingsStore, FailureNotifierFactory notifierFactory, DialogService dialogService)
     {
-        _wpfLayer = wpfLayer;
+        _settingsStore = settingsStore;
         _notifierFactory = notifierFactory;
-        _focusHelper = focusHelper;
+        _dialogService = dialogService;
 
         _insertTokenCommand = new RelayCommand(
             _ => true,
-            _insertTemplateTokenCommand);
+            InsertToken);
 
         _testCommand = new RelayCommand(
             CanExecuteTestCommand,
@@ -66,14 +66,14 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
 
     public string Template
     {
-        get => _wpfLayer.Current.WebhookConfig.NotificationTemplate;
+        get => _settingsStore.Current.WebhookConfig.NotificationTemplate;
         set
         {
-            if (value == _wpfLayer.Current.WebhookConfig.NotificationTemplate)
+            if (value == _settingsStore.Current.WebhookConfig.NotificationTemplate)
             {
                 return;
             }
-            _wpfLayer.Current.WebhookConfig.NotificationTemplate = value;
+            _settingsStore.Current.WebhookConfig.NotificationTemplate = value;
             // The preview depends on the template, so it is refreshed along with it.
             NotifyOfPropertyChange(nameof(RenderedTemplate));
             NotifyOfPropertyChange(nameof(Template));
@@ -84,20 +84,20 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
     {
         // Renders the stored template against sample data on every read, showing the output the
         // notifier would send for the current escaping mode.
-        get => _notifierFactory.GetNotifier(ProjectFailureNotifierType.Webhook).RenderTemplate(_wpfLayer.Current.WebhookConfig.NotificationTemplate, CreateSampleData());
+        get => _notifierFactory.GetNotifier(ProjectFailureNotifierType.Webhook).RenderTemplate(_settingsStore.Current.WebhookConfig.NotificationTemplate, CreateSampleData());
     }
 
     public EscapeOption SelectedEscapingMode
     {
-        get => FindEscapingMode(_wpfLayer.Current.WebhookConfig.Escaping);
+        get => FindEscapingMode(_settingsStore.Current.WebhookConfig.Escaping);
         set
         {
-            if (Equals(_wpfLayer.Current.WebhookConfig.Escaping, value?.GetEscaping()))
+            if (Equals(_settingsStore.Current.WebhookConfig.Escaping, value?.GetEscaping()))
             {
                 return;
             }
             // A null selection stores Off instead of leaving the previous mode.
-            _wpfLayer.Current.WebhookConfig.Escaping = value?.GetEscaping() ?? TemplateEscaping.Off;
+            _settingsStore.Current.WebhookConfig.Escaping = value?.GetEscaping() ?? TemplateEscaping.Off;
             NotifyOfPropertyChange(nameof(SelectedEscapingMode));
             NotifyOfPropertyChange(nameof(RenderedTemplate));
         }
@@ -105,14 +105,14 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
 
     public string WebhookUrl
     {
-        get => _wpfLayer.Current.WebhookConfig.WebhookUrl;
+        get => _settingsStore.Current.WebhookConfig.WebhookUrl;
         set
         {
-            if (Equals(_wpfLayer.Current.WebhookConfig.WebhookUrl, value))
+            if (Equals(_settingsStore.Current.WebhookConfig.WebhookUrl, value))
             {
                 return;
             }
-            _wpfLayer.Current.WebhookConfig.WebhookUrl = value;
+            _settingsStore.Current.WebhookConfig.WebhookUrl = value;
             NotifyOfPropertyChange(nameof(WebhookUrl));
         }
     }
@@ -165,12 +165,12 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
             await _notifierFactory
                 .GetNotifier(ProjectFailureNotifierType.Webhook)
                 .Notify(CreateSampleData(), cts.Token);
-            await _focusHelper.Alert("TestSent");
+            await _dialogService.Alert("TestSent");
 
         }
         catch (Exception ex)
         {
-            await _focusHelper.AlertError(HelperUtil.FlattenException(ex, null).Message);
+            await _dialogService.AlertError(HelperUtil.FlattenException(ex, null).Message);
         }
         finally
         {
@@ -193,7 +193,7 @@ public sealed partial class WebhookNotifierViewModel : FailureNotifierViewModelB
         }
     }
 
-    void _insertTemplateTokenCommand(object parameter)
+    void InsertToken(object parameter)
     {
         if (parameter is not NotificationToken token)
         {

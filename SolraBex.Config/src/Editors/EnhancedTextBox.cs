@@ -91,8 +91,8 @@ namespace Editors
                 _onClick = onClick;
                 // The handler is removed before it is added, so calling this more than once on the
                 // same template instance still runs the action once per click.
-                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp1);
-                _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp1);
+                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(ActionButton_MouseLeftButtonUp);
+                _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(ActionButton_MouseLeftButtonUp);
             }
 
             _imageIcon = (Image)GetTemplateChild("Image_Icon");
@@ -118,8 +118,8 @@ namespace Editors
             if (_borderButton != null)
             {
                 _onClickAsync = onClickAsync;
-                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp2);
-                _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(UserFacingControlBase_MouseLeftButtonUp2);
+                _borderButton.MouseLeftButtonUp -= new MouseButtonEventHandler(AsyncActionButton_MouseLeftButtonUp);
+                _borderButton.MouseLeftButtonUp += new MouseButtonEventHandler(AsyncActionButton_MouseLeftButtonUp);
             }
 
             _imageIcon = (Image)GetTemplateChild("Image_Icon");
@@ -349,14 +349,14 @@ namespace Editors
             _textTransformed?.Invoke(this, e);
         }
 
-        private void UserFacingControlBase_MouseLeftButtonUp1(object sender, MouseButtonEventArgs e)
+        private void ActionButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             RunActionAsync();
 
             e.Handled = true;
         }
 
-        private void UserFacingControlBase_MouseLeftButtonUp2(object sender, MouseButtonEventArgs e)
+        private void AsyncActionButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             RunActionAsync();
 

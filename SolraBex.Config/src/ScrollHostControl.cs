@@ -24,7 +24,7 @@ internal sealed partial class ScrollHostControl : UserControl
         Content = ScrollHost;
 
         Background = (Brush)FindResource(ResourceLookup.rd(-1159784109));
-        SizeChanged += avz;
+        SizeChanged += OnSizeChanged;
     }
 
     /// <summary>

@@ -112,7 +112,7 @@ internal sealed partial class ScrollableGrid : Grid, IScrollInfo
             _scrollOwner = value;
             // Each assignment adds another ScrollChanged handler, and a previous owner's handler
             // is not removed.
-            _scrollOwner.ScrollChanged += auo;
+            _scrollOwner.ScrollChanged += OnScrollChanged;
         }
     }
 

@@ -13,9 +13,9 @@ internal sealed partial class ChoiceItem
     {
         Name = name;
         DisplayName = displayName;
-        Apply(isChecked);
+        SetIsChecked(isChecked);
         SetIsEnabled(isEnabled);
-        Apply(tag);
+        SetTag(tag);
     }
 
     public string Name

@@ -2,7 +2,7 @@ using System;
 
 public sealed partial class FailureEventArgs
 {
-    private void SetValue(Exception? exception) => _exception = exception;
+    private void SetException(Exception? exception) => _exception = exception;
 
-    private void SetValue(string? message) => _message = message;
+    private void SetMessage(string? message) => _message = message;
 }

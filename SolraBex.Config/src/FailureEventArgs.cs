@@ -12,7 +12,7 @@ public sealed partial class FailureEventArgs
     /// </summary>
     public FailureEventArgs(Exception exception, string? message = null)
     {
-        SetValue(exception);
-        SetValue(message);
+        SetException(exception);
+        SetMessage(message);
     }
 }

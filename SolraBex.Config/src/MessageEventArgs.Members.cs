@@ -15,7 +15,7 @@ public sealed partial class PathSelectedEventArgs
 
 public sealed partial class PointSelectedEventArgs
 {
-    private void Initialize(string[] names) => this.names = names;
+    private void SetNames(string[] names) => this.names = names;
 
-    private void Initialize(global::System.Windows.Point point) => this.point = point;
+    private void SetPoint(global::System.Windows.Point point) => this.point = point;
 }

@@ -5,11 +5,11 @@ public sealed partial class PointSelectedEventArgs : global::System.EventArgs
 
     /// <summary>
     /// Names are set before the point; names starts as an empty array, so the field is never null
-    /// before Initialize runs.
+    /// before SetNames runs.
     /// </summary>
     public PointSelectedEventArgs(string[] names, global::System.Windows.Point point)
     {
-        Initialize(names);
-        Initialize(point);
+        SetNames(names);
+        SetPoint(point);
     }
 }

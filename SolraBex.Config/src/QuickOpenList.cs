@@ -26,8 +26,8 @@ internal sealed partial class IconItem
     /// </summary>
     public IconItem(int dupId, string value)
     {
-        Assign(dupId);
-        Assign(value);
+        SetDupId(dupId);
+        SetValue(value);
     }
 
     public IconItem(string value)

@@ -8,10 +8,9 @@ internal sealed partial class TextParameterEditor : ParameterEditorBase
     // Ctor
     public TextParameterEditor()
     {
-        var textBox = new ClearableTextBox { Height = 24 };
-        textBox.SetPlaceholder(GetLocalizedString(ResourceLookup.GetString(-1159790093)));
-        textBox.SetClearButtonVisible(false);
-        m_textBox = textBox;
+        m_textBox = new ClearableTextBox { Height = 24 };
+        m_textBox.SetPlaceholder(GetLocalizedString(ResourceLookup.GetString(-1159790093)));
+        m_textBox.SetClearButtonVisible(false);
         m_textBox.TextChanged += OnTextBoxTextChanged;
         // Changes in the text box go to OnTextBoxTextChanged.
         SetEditorContent(true, m_textBox);
